@@ -1,0 +1,49 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ChatScrollView : MonoBehaviour {
+
+    public GameObject parentObject;
+    int count;
+    public GameObject Chat_Prefab1;
+    public GameObject Chat_Prefab2;
+    public static List<Message> messages = new List<Message>();
+	void Start () {
+        
+        foreach (Message m in messages)
+        {
+            addMessage(m,false);
+        }
+	}
+
+    public void addMessage(Message message,bool newMessage)
+    {
+     
+        var myitem = Instantiate(Chat_Prefab1);
+            if (count % 2 == 1)
+                myitem = Instantiate(Chat_Prefab2);
+        
+        
+        myitem.SetActive(true);
+        ChatItem item = myitem.GetComponent<ChatItem>();
+        item.setData(message);
+        myitem.transform.SetParent(parentObject.transform, false);
+        count++;
+
+        if(newMessage)
+            messages.Add(message);
+
+        StartCoroutine(ScrollDown());
+    }
+
+    IEnumerator  ScrollDown()
+    {
+        yield return new WaitForEndOfFrame();
+        this.GetComponent<UnityEngine.UI.ScrollRect>().normalizedPosition = new Vector2(0, 1);
+        this.GetComponent<UnityEngine.UI.ScrollRect>().verticalNormalizedPosition = 0;
+    }
+	// Update is called once per frame
+	void Update () {
+	}
+}

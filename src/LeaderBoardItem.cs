@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using System.Collections.Generic;
+/// <summary>
+/// Wraps a Social API score and fills in the player's display name asynchronously.
+/// </summary>
+public class LeaderBoardItem {
+	
+	public IScore data;
+	public string user_name;
+	public LeaderBoardItem(IScore data)
+	{
+		this.data = data;
+		List<string> userIDs = new List<string> ();
+		userIDs.Add (data.userID);
+		// user_name stays null until the callback runs; users[0] is the one requested ID.
+		Social.LoadUsers (userIDs.ToArray(), users => {
+			user_name = users[0].userName;
+		});
+	}
+}
