@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZalvoLia;
 
 /// <summary>
 /// A shop button: with coins it buys a life (id -1) or a power-up; otherwise id picks a coin pack

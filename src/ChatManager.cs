@@ -99,7 +99,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         WarpClient.GetInstance().AddNotificationListener(this);
         WarpClient.GetInstance().AddZoneRequestListener(this);
         myWarpClient = WarpClient.GetInstance();
-        myWarpClient.Connect(UserManager.instance.UserData.user_data.velberen_user_email);
+        myWarpClient.Connect(UserManager.instance.UserData.user_data.sebar_user_email);
     }
 
     public void sendGeneralMessage()
@@ -111,9 +111,9 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
                 Message message = new Message();
                 message.message = messageInput.text;
                 message.message_type = "general_chat";
-                message.sender_user_id = ""+UserManager.instance.UserData.user_data.velberen_user_id;
-                message.sender_user_image = "" + UserManager.instance.UserData.user_data.velberen_user_profile_pic;
-                message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+                message.sender_user_id = ""+UserManager.instance.UserData.user_data.sebar_user_id;
+                message.sender_user_image = "" + UserManager.instance.UserData.user_data.sebar_user_profile_pic;
+                message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
                 myWarpClient.SendChat(JsonUtility.ToJson(message));
                 messageInput.text = string.Empty;
             }
@@ -130,9 +130,9 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
                 Message message = new Message();
                 message.message = inputArabiScript.originalText;
                 message.message_type = "Team:" + UserManager.instance.Team_Info.team.team_room+"";
-                message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
-                message.sender_user_image = "" + UserManager.instance.UserData.user_data.velberen_user_profile_pic;
-                message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+                message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
+                message.sender_user_image = "" + UserManager.instance.UserData.user_data.sebar_user_profile_pic;
+                message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
                 myWarpClient.SendChat(JsonUtility.ToJson(message));
                 messageInput2.text = string.Empty;
                 inputArabiScript.originalText = string.Empty;
@@ -148,9 +148,9 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             Message message = new Message();
             message.message = inputArabiScript.originalText;
             message.message_type = "Team:" + UserManager.instance.Team_Info.team.team_room + "Remove";
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
-            message.sender_user_image = "" + UserManager.instance.UserData.user_data.velberen_user_profile_pic;
-            message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
+            message.sender_user_image = "" + UserManager.instance.UserData.user_data.sebar_user_profile_pic;
+            message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
             message.message = "" + removeduserid;
             myWarpClient.SendChat(JsonUtility.ToJson(message));
         }
@@ -163,15 +163,15 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
 
             Message message = new Message();
             message.message = messageInput.text;
-            message.message_type = "Invite:"+UserManager.instance.otherPlayer.velberen_user_id+":"+contest;
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
-            message.sender_user_image = "" + UserManager.instance.UserData.user_data.velberen_user_profile_pic;
-            message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+            message.message_type = "Invite:"+UserManager.instance.otherPlayer.sebar_user_id+":"+contest;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
+            message.sender_user_image = "" + UserManager.instance.UserData.user_data.sebar_user_profile_pic;
+            message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
             message.room_id = UserManager.instance.room_id;
             myWarpClient.SendChat(JsonUtility.ToJson(message));
             gameUIManager.ShowWaitingUserScreen(UserManager.instance.otherPlayer);
             messageInput.text = string.Empty;
-            Debug.Log("Invited Successfully " + UserManager.instance.otherPlayer.velberen_user_email + " to play at room'MyPlayingRoom" + UserManager.instance.UserData.user_data.velberen_user_id+"'"+"with id " + UserManager.instance.room_id);
+            Debug.Log("Invited Successfully " + UserManager.instance.otherPlayer.sebar_user_email + " to play at room'MyPlayingRoom" + UserManager.instance.UserData.user_data.sebar_user_id+"'"+"with id " + UserManager.instance.room_id);
 
         }
     }
@@ -183,14 +183,14 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             Message message = new Message();
             message.message = messageInput.text;
             message.message_type = "Accept:" + lastInvitationId;
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
-            message.sender_user_image = "" + UserManager.instance.UserData.user_data.velberen_user_profile_pic;
-            message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
+            message.sender_user_image = "" + UserManager.instance.UserData.user_data.sebar_user_profile_pic;
+            message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
             message.room_id = UserManager.instance.room_id;
             myWarpClient.SendChat(JsonUtility.ToJson(message));
             gameUIManager.ShowStartGameScreen(3);
             messageInput.text = string.Empty;
-            Debug.Log("you are just Accept invitaton of  " + UserManager.instance.otherPlayer.velberen_user_name + " to play at room" + UserManager.instance.UserData.user_data.velberen_user_id + "'" + "with id " + UserManager.instance.room_id);
+            Debug.Log("you are just Accept invitaton of  " + UserManager.instance.otherPlayer.sebar_user_name + " to play at room" + UserManager.instance.UserData.user_data.sebar_user_id + "'" + "with id " + UserManager.instance.room_id);
 
         }
         lastInvitationId = string.Empty;
@@ -204,7 +204,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             Message message = new Message();
             message.message = messageInput.text;
             message.message_type = "Contest:" + teamid;
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
             message.sender_user_name = "" + UserManager.instance.Team_Info.team.team_name;
             Debug.Log("message " + message.message_type);
             myWarpClient.SendChat(JsonUtility.ToJson(message));
@@ -220,7 +220,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             Message message = new Message();
             message.message = messageInput.text;
             message.message_type = "Update:" + contestid;
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
             message.sender_user_name = "" + UserManager.instance.Team_Info.team.team_name;
             Debug.Log("message " + message.message_type);
             myWarpClient.SendChat(JsonUtility.ToJson(message));
@@ -236,7 +236,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             Message message = new Message();
             message.message = messageInput.text;
             message.message_type = "Leave:" + contestid;
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
             message.sender_user_name = "" + UserManager.instance.Team_Info.team.team_name;
             Debug.Log("message " + message.message_type);
             myWarpClient.SendChat(JsonUtility.ToJson(message));
@@ -253,8 +253,8 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             Message message = new Message();
             message.message = messageInput.text;
             message.message_type = "TeamMember:" + teamid;
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
-            message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
+            message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
             Debug.Log("message " + message.message_type);
             myWarpClient.SendChat(JsonUtility.ToJson(message));
             messageInput.text = string.Empty;
@@ -270,13 +270,13 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             message.message = messageInput.text;
             message.message_type = "Decline:" + lastInvitationId;
             Debug.Log("send decline to "+lastInvitationId);
-            message.sender_user_id = "" + UserManager.instance.UserData.user_data.velberen_user_id;
-            message.sender_user_image = "" + UserManager.instance.UserData.user_data.velberen_user_profile_pic;
-            message.sender_user_name = "" + UserManager.instance.UserData.user_data.velberen_user_name;
+            message.sender_user_id = "" + UserManager.instance.UserData.user_data.sebar_user_id;
+            message.sender_user_image = "" + UserManager.instance.UserData.user_data.sebar_user_profile_pic;
+            message.sender_user_name = "" + UserManager.instance.UserData.user_data.sebar_user_name;
             message.room_id = UserManager.instance.room_id;
             myWarpClient.SendChat(JsonUtility.ToJson(message));
             messageInput.text = string.Empty;
-            Debug.Log("you are just Declined invitaton of  " + UserManager.instance.otherPlayer.velberen_user_email + " to play at room" + UserManager.instance.UserData.user_data.velberen_user_id + "'" + "with id " + UserManager.instance.room_id);
+            Debug.Log("you are just Declined invitaton of  " + UserManager.instance.otherPlayer.sebar_user_email + " to play at room" + UserManager.instance.UserData.user_data.sebar_user_id + "'" + "with id " + UserManager.instance.room_id);
         }
         lastInvitationId = string.Empty;
     }
@@ -285,7 +285,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     {
         Debug.Log("start creat room ");
         PlayerPrefs.SetInt("contest", contest);
-        myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.velberen_user_id, UserManager.instance.UserData.user_data.velberen_user_email,
+        myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.sebar_user_id, UserManager.instance.UserData.user_data.sebar_user_email,
             int.Parse(maxusers), null);
     }
 
@@ -306,11 +306,11 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         {
             if (eventObj.getResult() == 1)
             {
-                myWarpClient.Connect(UserManager.instance.UserData.user_data.velberen_user_email);
+                myWarpClient.Connect(UserManager.instance.UserData.user_data.sebar_user_email);
             }
             else
             {
-                myWarpClient.Connect(UserManager.instance.UserData.user_data.velberen_user_email);
+                myWarpClient.Connect(UserManager.instance.UserData.user_data.sebar_user_email);
             }
         }
     }
@@ -340,7 +340,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         string onlineEmails = string.Empty;
         for (int i = 0; i < users.Length; i++)
         {
-            if (!users[i].Equals(UserManager.instance.UserData.user_data.velberen_user_email))
+            if (!users[i].Equals(UserManager.instance.UserData.user_data.sebar_user_email))
             {
                 onlineEmails = onlineEmails + "'" + users[i] + "',";
             }
@@ -426,51 +426,51 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     {
         Debug.Log("NotifyListener: onChatReceived Sender : " + eventObj.getSender() + ", Message : " + eventObj.getMessage());
         Message msg = JsonUtility.FromJson<Message>(eventObj.getMessage());
-        if (msg.message_type.Contains("Invite:" + UserManager.instance.UserData.user_data.velberen_user_id))
+        if (msg.message_type.Contains("Invite:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             string[] messagetype = msg.message_type.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
             Debug.Log("Contest: " + messagetype[2]);
             PlayerPrefs.SetInt("contest", int.Parse(messagetype[2]));
             lastInvitationId = msg.sender_user_id;
-            UserManager.instance.otherPlayer.velberen_user_id = int.Parse(msg.sender_user_id);
-            UserManager.instance.otherPlayer.velberen_user_name = msg.sender_user_name;
-            UserManager.instance.otherPlayer.velberen_user_profile_pic = msg.sender_user_image;
+            UserManager.instance.otherPlayer.sebar_user_id = int.Parse(msg.sender_user_id);
+            UserManager.instance.otherPlayer.sebar_user_name = msg.sender_user_name;
+            UserManager.instance.otherPlayer.sebar_user_profile_pic = msg.sender_user_image;
             gameUIManager.ShowInvitationScreen(msg);
             PlayerPrefs.SetString("lastopenedroomid", msg.room_id);
             PlayerPrefs.Save();
         }
-        else if (msg.message_type.Contains("Decline:" + UserManager.instance.UserData.user_data.velberen_user_id))
+        else if (msg.message_type.Contains("Decline:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameUIManager.ShowDeclineScreen(msg);
         }
         else if (msg.message_type.Contains("Contest:" + UserManager.instance.Team_Info.team.team_id))
         {
-            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.velberen_user_id + ""))
+            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 gameUIManager.ShowAcceptaneContestInvitation(msg);
             }
         }
         else if (msg.message_type.Contains("Leave:" + UserManager.instance.currentContest.contest_data.team_constant_id))
         {
-            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.velberen_user_id + ""))
+            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 gameUIManager.ShowLeaveContest(msg);
             }
         }
         else if (msg.message_type.Contains("Update:" + UserManager.instance.currentContest.contest_data.team_constant_id))
         {
-            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.velberen_user_id + ""))
+            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 UserManager.instance.loadTeam();
             }
         }
-        else if (msg.message_type.Contains("Accept:" + UserManager.instance.UserData.user_data.velberen_user_id))
+        else if (msg.message_type.Contains("Accept:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameUIManager.ShowStartGameScreen(2);
         }
         else if (msg.message_type.Contains("TeamMember:" + UserManager.instance.Team_Info.team.team_id))
         {
-            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.velberen_user_id + ""))
+            if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 gameUIManager.ShowMemberJoinTeam(msg);
             }
@@ -488,7 +488,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
                     }
                 }
                 else if (msg.message_type.Equals("Team:" + UserManager.instance.Team_Info.team.team_room + "Remove") &&
-                   (UserManager.instance.UserData.user_data.velberen_user_id + "").Equals(msg.message))
+                   (UserManager.instance.UserData.user_data.sebar_user_id + "").Equals(msg.message))
                 {
                     StartCoroutine(teamMethods.LeftTeamUpdateData());
                 }
@@ -540,7 +540,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
 
     public void onUserJoinedLobby(LobbyData eventObj, string username)
     {
-        if (!username.Equals(UserManager.instance.UserData.user_data.velberen_user_email))
+        if (!username.Equals(UserManager.instance.UserData.user_data.sebar_user_email))
         {
             myWarpClient.GetLiveLobbyInfo();
         }
@@ -557,7 +557,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     public void onUserLeftLobby(LobbyData eventObj, string username)
     {
         Debug.Log("NotifyListener: onUserLeftLobby : " + username);
-        if (!username.Equals(UserManager.instance.UserData.user_data.velberen_user_email))
+        if (!username.Equals(UserManager.instance.UserData.user_data.sebar_user_email))
         {
             myWarpClient.GetLiveLobbyInfo();
         }
@@ -613,7 +613,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         else
         {
             Debug.Log("ZoneRequestListener: onCreateRoomDone fail creation ");
-            myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.velberen_user_id, UserManager.instance.UserData.user_data.velberen_user_email,
+            myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.sebar_user_id, UserManager.instance.UserData.user_data.sebar_user_email,
             int.Parse(maxusers), null);
         }
     }

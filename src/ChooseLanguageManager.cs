@@ -24,14 +24,14 @@ public class ChooseLanguageManager : MonoBehaviour
 
 	public void setArabic()
 	{
-		PlayerPrefs.SetInt ("arabic", 0);
+		PlayerPrefs.SetInt ("arabic", 1);
 		PlayerPrefs.Save ();
 		SceneManager.LoadScene ("LoginSceneiOS");
 	}
 
 	public void setEnglish()
 	{
-		PlayerPrefs.SetInt ("arabic", 1);
+		PlayerPrefs.SetInt ("arabic", 0);
 		PlayerPrefs.Save ();
 		SceneManager.LoadScene ("LoginSceneiOS");
 	}

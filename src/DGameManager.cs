@@ -937,9 +937,7 @@ public class DGameManager : MonoBehaviour
                     selectedPointToMove = point;
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        // This select message carries only three fields, unlike the five sent by
-                        // the other actions.
-                        string message = 5 + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col;
+                        string message = 5 + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }

@@ -18,7 +18,7 @@ public class HideAtNoLogin : MonoBehaviour
         }
         else
         {
-            gameObject.SetActive(false);
+            gameObject.SetActive(true);
 
         }
     }

@@ -34,8 +34,8 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
 
         opponentName.GetComponent<ArabicScript>().enabled = false;
 
-        opponentName.text = ArabicSupport.ArabicFixer.Fix(UserManager.instance.otherPlayer.velberen_user_name, false, false);
-        UserManager.instance.opponentName = UserManager.instance.otherPlayer.velberen_user_name;
+        opponentName.text = ArabicSupport.ArabicFixer.Fix(UserManager.instance.otherPlayer.sebar_user_name, false, false);
+        UserManager.instance.opponentName = UserManager.instance.otherPlayer.sebar_user_name;
         gameManager = GetComponent<DGameManager>();
         initAppWarp();
     }
@@ -68,7 +68,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         WarpClient.GetInstance().AddRoomRequestListener(this);
         WarpClient.GetInstance().AddZoneRequestListener(this);
         myWarpClient = WarpClient.GetInstance();
-        myWarpClient.Connect(UserManager.instance.UserData.user_data.velberen_user_email);
+        myWarpClient.Connect(UserManager.instance.UserData.user_data.sebar_user_email);
     }
 
     private void OnApplicationQuit()
@@ -95,7 +95,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
             }
             else
             {
-                myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.velberen_user_id, UserManager.instance.UserData.user_data.velberen_user_email, int.Parse(maxusers), null);//create a new room 
+                myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.sebar_user_id, UserManager.instance.UserData.user_data.sebar_user_email, int.Parse(maxusers), null);//create a new room 
             }
         }
         else if (eventObj.getResult() == WarpResponseResultCode.CONNECTION_ERROR_RECOVERABLE)
@@ -218,7 +218,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
                         + ", RoomName : " + eventObj.getData().getName()
                         + ", RoomID : " + eventObj.getData().getId();
             Debug.Log(logMessage);
-            if (eventObj.getData().getRoomOwner().Equals(UserManager.instance.UserData.user_data.velberen_user_email))
+            if (eventObj.getData().getRoomOwner().Equals(UserManager.instance.UserData.user_data.sebar_user_email))
             {
                 gameManager.startGame(true);
             }
@@ -227,7 +227,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
                 gameManager.startGame(false);
             }
             Debug.Log("room owner " + eventObj.getData().getRoomOwner());
-            Debug.Log("my email " + UserManager.instance.UserData.user_data.velberen_user_email);
+            Debug.Log("my email " + UserManager.instance.UserData.user_data.sebar_user_email);
         }
         else
         {
@@ -346,21 +346,21 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
     #region NotificationListener
 
     // this function is used to handle the fade message that is sent from the pritanex textbox 
-    public void PritanexChatSent(string ChatMessage)
+    public void FadelChatSent(string ChatMessage)
     {
-        myWarpClient.SendChat("fadelchat," + UserManager.instance.UserData.user_data.velberen_user_name + "," + ChatMessage);
+        myWarpClient.SendChat("fadelchat," + UserManager.instance.UserData.user_data.sebar_user_name + "," + ChatMessage);
     }
 
     //this function is used to send loser message to the other player when this player lose the game 
     public void sendLoser()
     {
-        myWarpClient.SendChat("Loser," + UserManager.instance.otherPlayer.velberen_user_id);
+        myWarpClient.SendChat("Loser," + UserManager.instance.otherPlayer.sebar_user_id);
     }
 
     public void sendTurn()
     {
         Debug.Log("sendTurn");
-        myWarpClient.SendChat("Turn," + UserManager.instance.otherPlayer.velberen_user_id);
+        myWarpClient.SendChat("Turn," + UserManager.instance.otherPlayer.sebar_user_id);
 
     }
 
@@ -373,27 +373,27 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         if (eventObj.getMessage().StartsWith("fadelchat"))
         {
             string[] temp = eventObj.getMessage().Split(new char[] { ',' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            m_ChatBoxFunctions.ChatReceived(temp[2], temp[1], UserManager.instance.UserData.user_data.velberen_user_name);
+            m_ChatBoxFunctions.ChatReceived(temp[2], temp[1], UserManager.instance.UserData.user_data.sebar_user_name);
         }
-        else if (eventObj.getMessage().StartsWith("Pause:" + UserManager.instance.UserData.user_data.velberen_user_id))
+        else if (eventObj.getMessage().StartsWith("Pause:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameManager.ShowWaitnigPlayer();
         }
-        else if (eventObj.getMessage().StartsWith("Focus:" + UserManager.instance.UserData.user_data.velberen_user_id))
+        else if (eventObj.getMessage().StartsWith("Focus:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameManager.StopShowWaitnigPlayer();
         }
 
-        else if (eventObj.getMessage().Equals("Loser," + UserManager.instance.UserData.user_data.velberen_user_id))//Winner
+        else if (eventObj.getMessage().Equals("Loser," + UserManager.instance.UserData.user_data.sebar_user_id))//Winner
         {
-            gameManager.gameOverAction(WinState.lose);
+            gameManager.gameOverAction(DGameManager.WinState.lose);
         }
 
-        else if (eventObj.getMessage().Equals("Turn," + UserManager.instance.UserData.user_data.velberen_user_id))//turn
+        else if (eventObj.getMessage().Equals("Turn," + UserManager.instance.UserData.user_data.sebar_user_id))//turn
         {
             gameManager.changeTurn();
         }
-        else if (eventObj.getSender().Equals(UserManager.instance.UserData.user_data.velberen_user_email))
+        else if (eventObj.getSender().Equals(UserManager.instance.UserData.user_data.sebar_user_email))
         {
             return;
         }
@@ -470,7 +470,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
     public void onUserLeftRoom(RoomData eventObj, string username)
     {
         Debug.Log("NotifyListener: onUserLeftRoom : " + username);
-        gameManager.gameOverAction(WinState.win);
+        gameManager.gameOverAction(DGameManager.WinState.win);
     }
 
     public void onUserLeftLobby(LobbyData eventObj, string username)
@@ -507,7 +507,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         else
         {
             Debug.Log("ZoneRequestListener: onCreateRoomDone fail creation ");
-            myWarpClient.CreateRoom("MyPlayingRoom" + new DateTime().Millisecond, UserManager.instance.UserData.user_data.velberen_user_email, int.Parse(maxusers), null);//create a new rooom 
+            myWarpClient.CreateRoom("MyPlayingRoom" + new DateTime().Millisecond, UserManager.instance.UserData.user_data.sebar_user_email, int.Parse(maxusers), null);//create a new rooom 
         }
     }
 

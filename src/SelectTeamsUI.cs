@@ -24,9 +24,9 @@ public class SelectTeamsUI : MonoBehaviour {
 		// A user_team of 0 means no team. The creator's id decides between owner and member.
 		if (UserManager.instance.UserData.user_data.user_team == 0) {
 			ShowBeginnerUI ();
-		} else if (UserManager.instance.UserData.user_data.velberen_user_id == UserManager.instance.Team_Info.team.team_creator) {
+		} else if (UserManager.instance.UserData.user_data.sebar_user_id == UserManager.instance.Team_Info.team.team_creator) {
 			ShowOwnerUI ();
-		} else if (UserManager.instance.UserData.user_data.velberen_user_id != UserManager.instance.Team_Info.team.team_creator) {
+		} else if (UserManager.instance.UserData.user_data.sebar_user_id != UserManager.instance.Team_Info.team.team_creator) {
 			ShowMemberUI ();
 		}
         // Start is called by hand so the scroll views reload for the screen just chosen.

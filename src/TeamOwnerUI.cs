@@ -151,7 +151,7 @@ public class TeamOwnerUI : MonoBehaviour
                     contestPlayButton.gameObject.SetActive(true);
                     // This screen is shown only to the creator, so leaving the challenge always
                     // becomes available here.
-                    if (UserManager.instance.UserData.user_data.velberen_user_id == UserManager.instance.Team_Info.team.team_creator)
+                    if (UserManager.instance.UserData.user_data.sebar_user_id == UserManager.instance.Team_Info.team.team_creator)
                     {
                         leaveChallenge.gameObject.SetActive(true);
                     }

@@ -8,7 +8,6 @@ using Facebook.Unity;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using ZalvoLia;
-using Stores;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
@@ -24,7 +23,8 @@ public class UserManager : MonoBehaviour
         Meduim,
         Hard,
         Multiplayer,
-        Idel
+        Idel,
+        FriendlyBattle
     }
 
     public static UserManager instance;
@@ -403,6 +403,19 @@ public class UserManager : MonoBehaviour
                 Debug.Log("Login failed");
                 PlayerPrefs.SetInt(Constants.PLAYER_LOGIN_TYPE, -1);
                 PlayerPrefs.Save();
+            }
+        });
+    }
+
+    public void loginWithGamecenter()
+    {
+        Social.localUser.Authenticate((bool success) =>
+        {
+            if (success)
+            {
+                PlayerPrefs.SetInt(Constants.PLAYER_LOGIN_TYPE, 4);
+                PlayerPrefs.Save();
+                StartCoroutine(UserLoginWithGamecenter());
             }
         });
     }

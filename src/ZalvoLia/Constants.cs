@@ -12,8 +12,8 @@ namespace ZalvoLia
 			return (long)javaSpan.TotalMilliseconds;
 		}
 
-		public static string URL_PRE = "https://api.game-server.example:1000/ZalvoLia/api/v1/";
-		public static string URL_IMAGE_PRE = "http://203.0.113.10:1000/uploads";
+		public static string URL_PRE = Environment.GetEnvironmentVariable("GAME_API_URL") ?? "https://api.game-server.example:1000/ZalvoLia/api/v1/";
+		public static string URL_IMAGE_PRE = Environment.GetEnvironmentVariable("GAME_UPLOADS_URL") ?? "http://203.0.113.10:1000/uploads";
 
 		public static string URL_LOGIN_WITH_GAMECENTER = URL_PRE+"User/LoginWithGamecenter";
 		public static string URL_LOGIN_WITH_GOOGLE = URL_PRE+"User/LoginWithGooglePlus";

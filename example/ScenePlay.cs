@@ -1,0 +1,104 @@
+// The play scenes (one a theme, all alike) and the UNet board: the 24 points of the 3 x 8 ring
+// board with their places and line partners.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    /// <summary>
+    /// The line partners of a point: an even column is a corner whose lines are the two sides
+    /// (col+1, col+2 and col-1, col-2 on its ring); an odd column is a side's middle, whose lines
+    /// are its side (col-1, col+1) and the other two rings at that column.
+    /// </summary>
+    public static (int row, int col)[] Partners(int row, int col)
+    {
+        int C(int c) => (c + 8) % 8;
+        return col % 2 == 0
+            ? new[] { (row, C(col + 1)), (row, C(col + 2)), (row, C(col - 1)), (row, C(col - 2)) }
+            : new[] { (row, C(col - 1)), (row, C(col + 1)), ((row + 1) % 3, col), ((row + 2) % 3, col) };
+    }
+
+    private static void Play()
+    {
+        Add<Camera>("Main Camera");
+        Add<PlayMusic>("Music");
+        Add<BackgroundScript>("Background");
+        DGameManager game = Add<DGameManager>("GameManager");
+        game.tag = "DGameManger";
+        MultiplayerController multiplayer = game.gameObject.AddComponent<MultiplayerController>();
+        multiplayer.enabled = false;
+        Text opponent = Add<Text>("opponentName", game.gameObject);
+        opponent.gameObject.AddComponent<ArabicScript>();
+        multiplayer.opponentName = opponent;
+        game.player1 = Add<DPlayer>("Player1", game.gameObject);
+        game.player2 = Add<DPlayer>("Player2", game.gameObject);
+        game.player2.isComputerPlayer = true;
+        game.ad = Obj("ad", game.gameObject);
+        game.ad.AddComponent<NativeAdTest>();
+        Add<SuperPowers>("SuperPowers", game.gameObject);
+
+        game.ChatUI = Obj("ChatUI", game.gameObject);
+        Add<showSmile>("Emoji", game.ChatUI);
+        ChatBoxFunctions chat = game.ChatUI.AddComponent<ChatBoxFunctions>();
+        Set(chat, "m_faces", Sprites("face", 6));
+        GameObject message = Engine.NewPrefab("Message");
+        message.AddComponent<MessageFunctions>();
+        Set(chat, "newMessagePrefab", message);
+
+        GameObject board = Obj("Board", game.gameObject);
+        DPoint[][] rows = { game.boardRow1, game.boardRow2, game.boardRow3 };
+        DPlace[,] places = new DPlace[3, 8];
+        for (int r = 0; r < 3; r++)
+            for (int c = 0; c < 8; c++)
+            {
+                places[r, c] = Add<DPlace>("Point " + r + " " + c, board);
+                places[r, c].row = r;
+                places[r, c].col = c;
+                rows[r][c] = places[r, c].gameObject.AddComponent<DPoint>();
+            }
+        for (int r = 0; r < 3; r++)
+            for (int c = 0; c < 8; c++)
+            {
+                var p = Partners(r, c);
+                DPoint point = rows[r][c];
+                point.p1 = places[p[0].row, p[0].col]; point.p2 = places[p[1].row, p[1].col];
+                point.p3 = places[p[2].row, p[2].col]; point.p4 = places[p[3].row, p[3].col];
+            }
+    }
+
+    private static void UNetBoard()
+    {
+        Add<Camera>("Main Camera");
+        MGameManager game = Add<MGameManager>("GameManager");
+        game.tag = "DGameManger";
+        foreach (string tag in new[] { "Player1Line", "Player1Stones", "Player2Line", "Player2Stones" }) Add<Text>(tag, game.gameObject).tag = tag;
+        MPoint[][] rows = { game.boardRow1, game.boardRow2, game.boardRow3 };
+        MPlace[,] places = new MPlace[3, 8];
+        GameObject board = Obj("Board", game.gameObject);
+        for (int r = 0; r < 3; r++)
+            for (int c = 0; c < 8; c++)
+            {
+                places[r, c] = Add<MPlace>("Point " + r + " " + c, board);
+                places[r, c].row = r;
+                places[r, c].col = c;
+                rows[r][c] = places[r, c].gameObject.AddComponent<MPoint>();
+                rows[r][c].isLocalPlayer = true;
+            }
+        for (int r = 0; r < 3; r++)
+            for (int c = 0; c < 8; c++)
+            {
+                var p = Partners(r, c);
+                MPoint point = rows[r][c];
+                point.p1 = places[p[0].row, p[0].col]; point.p2 = places[p[1].row, p[1].col];
+                point.p3 = places[p[2].row, p[2].col]; point.p4 = places[p[3].row, p[3].col];
+            }
+        // The host spawns its own player object and the other player's.
+        Add<MPlayer>("LocalPlayer").isLocalPlayer = true;
+        Add<MPlayer>("RemotePlayer");
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+    }
+}
