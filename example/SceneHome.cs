@@ -53,7 +53,9 @@ public static partial class Scenes
         settings.theme1AR = themes[5]; settings.theme2AR = themes[6]; settings.theme3AR = themes[7]; settings.theme4AR = themes[8]; settings.theme5AR = themes[9];
 
         gm.ProfileCanvas = Obj("ProfileCanvas", gm.gameObject);
-        gm.ProfileCanvas.AddComponent<ProfileUIScript>().ranks = Sprites("rank", 7);
+        ProfileUIScript profile = gm.ProfileCanvas.AddComponent<ProfileUIScript>();
+        profile.ranks = Sprites("rank", 7);
+        profile.facebookText = Label("facebookText", gm.ProfileCanvas, "Disconnected");
 
         gm.NewsCanvas = Obj("NewsCanvas", gm.gameObject);
         NewsScrollview news = gm.NewsCanvas.AddComponent<NewsScrollview>();
@@ -75,13 +77,18 @@ public static partial class Scenes
 
         gm.leaderboardCanvas = Obj("TopPlayersCanvas", gm.gameObject, false);
         gm.leaderboardCanvas.AddComponent<ContentSizeFitter>();
+        gm.pageNumber = Label("pageNumber", gm.leaderboardCanvas, "1");
+        gm.previousBtn = Add<Button>("previousBtn", gm.leaderboardCanvas);
+        gm.previousBtn.interactable = false;
+        gm.nextBtn = Add<Button>("nextBtn", gm.leaderboardCanvas);
         gm.rankedPlayerPrefab = Engine.NewPrefab("RankedPlayer");
         GameObject row = Obj("Row", gm.rankedPlayerPrefab);
         Add<Text>("Name", row);
         Add<Text>("Rank", row);
         Add<Text>("Value", Obj("Coins", row));
 
-        HomeTeams(gm, cam, signedIn);
+        HomeTeams(gm, cam);
+        HomeOnline(gm, cam, signedIn);
     }
 
     private static string SceneManagerName() { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }

@@ -35,6 +35,10 @@ public static partial class Scenes
         game.player2.isComputerPlayer = true;
         game.ad = Obj("ad", game.gameObject);
         game.ad.AddComponent<NativeAdTest>();
+        // The panels the game shows on an event are hidden at load.
+        foreach (string panel in new[] { "yourTurn", "removeStoneObject", "waitingPlayer", "WinnerUI", "LosserUI", "DrawUI", "recoverConnectionPanel",
+            "MultiplayerWinnerUI", "MultiplayerLosserUI", "MultiplayerDrawUI", "BackUI", "DeclineUI", "noPlayerCanvas" })
+            Set(game, panel, Obj(panel, game.gameObject, false));
         Add<SuperPowers>("SuperPowers", game.gameObject);
 
         game.ChatUI = Obj("ChatUI", game.gameObject);
@@ -44,6 +48,19 @@ public static partial class Scenes
         GameObject message = Engine.NewPrefab("Message");
         message.AddComponent<MessageFunctions>();
         Set(chat, "newMessagePrefab", message);
+        Set(chat, "messageParentPanel", Obj("Messages", game.ChatUI).transform);
+        // Each bubble holds its text or face; the unread counter's panel holds its number.
+        foreach (string side in new[] { "R", "L" })
+        {
+            GameObject box = Obj("MessagBox" + side, game.ChatUI);
+            Set(chat, "MessagBox" + side, box);
+            Set(chat, "text" + side, Add<Text>("text" + side, box));
+            box = Obj("EmjoiBox" + side, game.ChatUI);
+            Set(chat, "EmjoiBox" + side, box);
+            Set(chat, "Emjoi" + side, Add<Image>("Emjoi" + side, box));
+        }
+        chat.counterPanel = Obj("counterPanel", game.ChatUI, false);
+        chat.counterTxt = Add<Text>("counterTxt", chat.counterPanel);
 
         GameObject board = Obj("Board", game.gameObject);
         DPoint[][] rows = { game.boardRow1, game.boardRow2, game.boardRow3 };

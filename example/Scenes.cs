@@ -19,7 +19,7 @@ public static partial class Scenes
         Engine.Scenes["UNetBoard"] = UNetBoard;
         Engine.Scenes["Basics"] = () => Add<Basics>("Basics");
         Engine.Scenes["Sequences"] = () => Add<Sequences>("Sequences");
-        Engine.Scenes["UPersianExample"] = () => { Add<UPersian.Components.RtlText>("upText"); Add<UPersianTextExample>("UPersianTextExample"); };
+        Engine.Scenes["UPersianExample"] = () => { Add<UPersian.Components.RtlText>("upText"); Add<UPersianTextExample>("UPersianTextExample"); Add<InputField>("ArabicRunTimeInput").gameObject.AddComponent<ArabicRunTime>(); };
     }
 
     // ---- building blocks ----
@@ -44,12 +44,13 @@ public static partial class Scenes
         return label;
     }
 
-    /// <summary>An input whose InputArabiScript keeps what was typed (its textChanged is the field's change listener).</summary>
+    /// <summary>An input whose InputArabiScript keeps what was typed (its textChanged is the field's end-edit listener:
+    /// as a change listener, the shaped text it sets would come back to it as typed).</summary>
     public static InputField ArabicInput(string name, GameObject parent)
     {
         InputField input = Add<InputField>(name, parent);
         InputArabiScript script = input.gameObject.AddComponent<InputArabiScript>();
-        input.onValueChanged.AddListener(_ => script.textChanged());
+        input.onEndEdit.AddListener(_ => script.textChanged());
         return input;
     }
 

@@ -426,7 +426,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     {
         Debug.Log("NotifyListener: onChatReceived Sender : " + eventObj.getSender() + ", Message : " + eventObj.getMessage());
         Message msg = JsonUtility.FromJson<Message>(eventObj.getMessage());
-        if (msg.message_type.Contains("Invite:" + UserManager.instance.UserData.user_data.sebar_user_id))
+        if (msg.message_type.Contains("Invite:" + UserManager.instance.UserData.user_data.sebar_user_id + ":"))
         {
             string[] messagetype = msg.message_type.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
             Debug.Log("Contest: " + messagetype[2]);
@@ -439,7 +439,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
             PlayerPrefs.SetString("lastopenedroomid", msg.room_id);
             PlayerPrefs.Save();
         }
-        else if (msg.message_type.Contains("Decline:" + UserManager.instance.UserData.user_data.sebar_user_id))
+        else if (msg.message_type.Equals("Decline:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameUIManager.ShowDeclineScreen(msg);
         }
@@ -450,21 +450,21 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
                 gameUIManager.ShowAcceptaneContestInvitation(msg);
             }
         }
-        else if (msg.message_type.Contains("Leave:" + UserManager.instance.currentContest.contest_data.team_constant_id))
+        else if (UserManager.instance.currentContest != null && msg.message_type.Contains("Leave:" + UserManager.instance.currentContest.contest_data.team_constant_id))
         {
             if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 gameUIManager.ShowLeaveContest(msg);
             }
         }
-        else if (msg.message_type.Contains("Update:" + UserManager.instance.currentContest.contest_data.team_constant_id))
+        else if (UserManager.instance.currentContest != null && msg.message_type.Contains("Update:" + UserManager.instance.currentContest.contest_data.team_constant_id))
         {
             if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 UserManager.instance.loadTeam();
             }
         }
-        else if (msg.message_type.Contains("Accept:" + UserManager.instance.UserData.user_data.sebar_user_id))
+        else if (msg.message_type.Equals("Accept:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameUIManager.ShowStartGameScreen(2);
         }

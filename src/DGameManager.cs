@@ -493,6 +493,7 @@ public class DGameManager : MonoBehaviour
     public void gameOverAction(WinState winState)
     {
         ad.SetActive(true);
+        enableTimer = false;
         if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
         {
             if (winState == WinState.win)
@@ -1317,10 +1318,12 @@ public class DGameManager : MonoBehaviour
             if (getRemovableStones().Count > 0)
             {
                 getCurrentPlayer().playingState = DPlayer.DPlayingStates.removeStone;
+                computerTurn();
             }
             else if (getMovableStones().Count > 0 && getCurrentPlayer().numberOfStones == 0)
             {
                 getCurrentPlayer().playingState = DPlayer.DPlayingStates.moveStone;
+                computerTurn();
             }
             else
             {

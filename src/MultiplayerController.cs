@@ -375,11 +375,11 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
             string[] temp = eventObj.getMessage().Split(new char[] { ',' }, 3, StringSplitOptions.RemoveEmptyEntries);
             m_ChatBoxFunctions.ChatReceived(temp[2], temp[1], UserManager.instance.UserData.user_data.sebar_user_name);
         }
-        else if (eventObj.getMessage().StartsWith("Pause:" + UserManager.instance.UserData.user_data.sebar_user_id))
+        else if (eventObj.getMessage().Equals("Pause:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameManager.ShowWaitnigPlayer();
         }
-        else if (eventObj.getMessage().StartsWith("Focus:" + UserManager.instance.UserData.user_data.sebar_user_id))
+        else if (eventObj.getMessage().Equals("Focus:" + UserManager.instance.UserData.user_data.sebar_user_id))
         {
             gameManager.StopShowWaitnigPlayer();
         }

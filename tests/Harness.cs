@@ -6,7 +6,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using com.shephertz.app42.gaming.multiplayer.client;
 using Server;
 using UnityEngine;
 
@@ -40,6 +42,13 @@ public static class Game
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
         foreach (string key in new[] { "FB_USER_ID", "FB_USER_FIRST_NAME", "FB_USER_LAST_NAME", "FB_USER_EMAIL", "GPG_PLAYER_ID", "GPG_PLAYER_NAME", "GPG_PLAYER_EMAIL" })
             Environment.SetEnvironmentVariable(key, null);
+        // With no player set, signing in again signs out whoever an earlier test signed in; and a
+        // new AppWarp client (one a process, as in one Unity run), so that no listener of an
+        // earlier test's destroyed objects hears this one.
+        Social.localUser.Authenticate(_ => { });
+        Facebook.Unity.FB.LogInWithReadPermissions(null, _ => { });
+        WarpClient.GetInstance()?.Disconnect();
+        typeof(WarpClient).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Player.Start(scene);
     }
 
@@ -77,9 +86,9 @@ public static class Game
     }
 
     /// <summary>A guest's Home (skipLogin).</summary>
-    public static void GuestHome()
+    public static void GuestHome(Dictionary<string, object> prefs = null)
     {
-        Start();
+        Start("LoginSceneiOS", prefs);
         Do("click UserManager.setEnglish", "click UserManager.skipLogin");
         Until(() => InScene("HomeNoLogin"), 10, "HomeNoLogin");
         Do("wait 0.3");

@@ -94,6 +94,9 @@ namespace ArabicSupport
                     text.Append(ToDigits(c));
             }
             string s = text.ToString();
+            // Text already shaped (ArabicRunTime hands the field's shown text back in) stays as it is.
+            if (IsShaped(s))
+                return s;
 
             // Shape: each unit is one letter (or other character) with the tashkeel that follows it.
             List<string> units = new List<string>();
@@ -192,6 +195,19 @@ namespace ArabicSupport
                 i = first;
             }
             return result.ToString();
+        }
+
+        // True when the text holds presentation forms and no letter left to shape.
+        private static bool IsShaped(string s)
+        {
+            bool shaped = false;
+            foreach (char c in s)
+            {
+                if (rows.ContainsKey(c) && c != '\u0640')
+                    return false;
+                shaped |= c >= '\uFB50' && c <= '\uFEFC';
+            }
+            return shaped;
         }
 
         private static bool IsTashkeel(char c)

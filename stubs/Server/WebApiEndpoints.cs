@@ -57,6 +57,11 @@ namespace Server
                     Me(f).fcm_token = f["fcmtoken"];
                     return Ok;
                 },
+                ["Play/SendInvitation"] = f =>
+                {
+                    GameInvitations.Add(new GameInvitation { user_id = Me(f).sebar_user_id, email = f["email"], room = f["room"] });
+                    return Ok;
+                },
                 ["User/LinkAccount"] = f =>
                 {
                     User u = Me(f);

@@ -371,7 +371,9 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo f)
         {
-            return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+            // Unity serializes no multidimensional array.
+            return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+                && !(f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1);
         }
 
         private static IEnumerable<FieldInfo> SerializedFields(Type type)
