@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
@@ -71,7 +70,6 @@ namespace UnityEngine
         private static readonly System.Random rng = new System.Random();
         /// <summary>An int in [min, max), as Unity's int overload.</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     }
 
     public static class Debug
@@ -93,7 +91,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         /// <summary>Scales WaitForSeconds, Invoke and deltaTime.</summary>
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 
     public enum KeyCode { None, Escape, Return, Backspace }
@@ -127,7 +124,6 @@ namespace UnityEngine
     {
         public string text = "";
         public bool done, wasCanceled;
-        public static TouchScreenKeyboard Open(string text) { return new TouchScreenKeyboard { text = text }; }
     }
 
     public class Texture : Object

@@ -283,8 +283,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static void Send(MonoBehaviour mb, string name) { Call(mb, name); }
-        internal static void CallMessage(MonoBehaviour mb, string name) { Call(mb, name); }
 
         private static void SendAll(IEnumerable<Component> components, string name, params object[] args)
         {
@@ -364,8 +362,6 @@ namespace UnityEngine
         }
 
         internal static void Invoke(MonoBehaviour mb, string method, float delay) { invokes.Add((mb, method, scaledTime + delay)); }
-        internal static void CancelInvokes(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.mb == (object)mb && i.method == method); }
 
         // ---- the scene-data rule ----
 

@@ -26,7 +26,6 @@ namespace UnityEngine
         private volatile bool done;
         private byte[] bytes;
         public string error { get; private set; }
-        public bool isDone { get { return done; } }
         public override bool keepWaiting { get { return !done; } }
 
         public WWW(string url)
@@ -81,7 +80,6 @@ namespace UnityEngine.Networking
         private readonly WWWForm form;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public long responseCode { get; private set; }
         public string error { get; private set; }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -87,11 +86,7 @@ namespace UnityEngine
             if (was != activeInHierarchy) Engine.HierarchyActivationChanged(this, !was);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public static GameObject FindWithTag(string t) { return Engine.LiveObjects().FirstOrDefault(g => g.tag == t && g.activeInHierarchy); }
-        public static GameObject FindGameObjectWithTag(string t) { return FindWithTag(t); }
-        public static GameObject Find(string n) { return Engine.LiveObjects().FirstOrDefault(g => g.name == n && g.activeInHierarchy); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -134,12 +129,6 @@ namespace UnityEngine
                     if (c is T found && !c.destroyed) return found;
             return default(T);
         }
-
-        public void SendMessage(string methodName)
-        {
-            foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour mb) Engine.CallMessage(mb, methodName);
-        }
     }
 
     public class Component : Object
@@ -148,13 +137,10 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
     }
 
     public class Behaviour : Component
@@ -169,7 +155,7 @@ namespace UnityEngine
                 if (disabled != value) return;
                 disabled = !value;
                 if (this is MonoBehaviour mb && gameObject.activeInHierarchy && mb.awoken)
-                    Engine.Send(mb, value ? "OnEnable" : "OnDisable");
+                    Engine.Call(mb, value ? "OnEnable" : "OnDisable");
             }
         }
 
@@ -192,19 +178,11 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
-        }
-
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 
     public class Transform : Component, IEnumerable
@@ -225,8 +203,6 @@ namespace UnityEngine
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
-
-        public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -263,8 +239,6 @@ namespace UnityEngine
             return go.transform;
         }
 
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
@@ -272,8 +246,6 @@ namespace UnityEngine
             parentTransform.children.Insert(Math.Max(0, Math.Min(index, parentTransform.children.Count)), this);
         }
 
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         internal IEnumerable<GameObject> SelfAndDescendants()
