@@ -1,5 +1,7 @@
 // The play scenes (one a theme, all alike) and the UNet board: the 24 points of the 3 x 8 ring
 // board with their places and line partners.
+using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,25 +64,9 @@ public static partial class Scenes
         chat.counterPanel = Obj("counterPanel", game.ChatUI, false);
         chat.counterTxt = Add<Text>("counterTxt", chat.counterPanel);
 
-        GameObject board = Obj("Board", game.gameObject);
-        DPoint[][] rows = { game.boardRow1, game.boardRow2, game.boardRow3 };
-        DPlace[,] places = new DPlace[3, 8];
-        for (int r = 0; r < 3; r++)
-            for (int c = 0; c < 8; c++)
-            {
-                places[r, c] = Add<DPlace>("Point " + r + " " + c, board);
-                places[r, c].row = r;
-                places[r, c].col = c;
-                rows[r][c] = places[r, c].gameObject.AddComponent<DPoint>();
-            }
-        for (int r = 0; r < 3; r++)
-            for (int c = 0; c < 8; c++)
-            {
-                var p = Partners(r, c);
-                DPoint point = rows[r][c];
-                point.p1 = places[p[0].row, p[0].col]; point.p2 = places[p[1].row, p[1].col];
-                point.p3 = places[p[2].row, p[2].col]; point.p4 = places[p[3].row, p[3].col];
-            }
+        Board<DPlace, DPoint>(game.gameObject, new[] { game.boardRow1, game.boardRow2, game.boardRow3 },
+            (place, r, c) => { place.row = r; place.col = c; },
+            (point, p) => { point.p1 = p[0]; point.p2 = p[1]; point.p3 = p[2]; point.p4 = p[3]; });
     }
 
     private static void UNetBoard()
@@ -90,28 +76,32 @@ public static partial class Scenes
         game.tag = "DGameManger";
         foreach (string tag in new[] { "Player1Line", "Player1Stones", "Player2Line", "Player2Stones" }) Add<Text>(tag, game.gameObject).tag = tag;
         MPoint[][] rows = { game.boardRow1, game.boardRow2, game.boardRow3 };
-        MPlace[,] places = new MPlace[3, 8];
-        GameObject board = Obj("Board", game.gameObject);
-        for (int r = 0; r < 3; r++)
-            for (int c = 0; c < 8; c++)
-            {
-                places[r, c] = Add<MPlace>("Point " + r + " " + c, board);
-                places[r, c].row = r;
-                places[r, c].col = c;
-                rows[r][c] = places[r, c].gameObject.AddComponent<MPoint>();
-                rows[r][c].isLocalPlayer = true;
-            }
-        for (int r = 0; r < 3; r++)
-            for (int c = 0; c < 8; c++)
-            {
-                var p = Partners(r, c);
-                MPoint point = rows[r][c];
-                point.p1 = places[p[0].row, p[0].col]; point.p2 = places[p[1].row, p[1].col];
-                point.p3 = places[p[2].row, p[2].col]; point.p4 = places[p[3].row, p[3].col];
-            }
+        Board<MPlace, MPoint>(game.gameObject, rows,
+            (place, r, c) => { place.row = r; place.col = c; },
+            (point, p) => { point.p1 = p[0]; point.p2 = p[1]; point.p3 = p[2]; point.p4 = p[3]; });
+        // The host spawns the board's points as its own objects.
+        foreach (MPoint point in rows.SelectMany(row => row)) point.isLocalPlayer = true;
         // The host spawns its own player object and the other player's.
         Add<MPlayer>("LocalPlayer").isLocalPlayer = true;
         Add<MPlayer>("RemotePlayer");
+    }
+
+    /// <summary>The 24 points under "Board": a place (row, col) and a point on each, with the places of its line partners.</summary>
+    private static void Board<TPlace, TPoint>(GameObject parent, TPoint[][] rows, Action<TPlace, int, int> setPlace, Action<TPoint, TPlace[]> setPartners)
+        where TPlace : Component where TPoint : Component
+    {
+        GameObject board = Obj("Board", parent);
+        TPlace[,] places = new TPlace[3, 8];
+        for (int r = 0; r < 3; r++)
+            for (int c = 0; c < 8; c++)
+            {
+                places[r, c] = Add<TPlace>("Point " + r + " " + c, board);
+                setPlace(places[r, c], r, c);
+                rows[r][c] = places[r, c].gameObject.AddComponent<TPoint>();
+            }
+        for (int r = 0; r < 3; r++)
+            for (int c = 0; c < 8; c++)
+                setPartners(rows[r][c], Partners(r, c).Select(p => places[p.row, p.col]).ToArray());
     }
 
     private static void Set(object target, string field, object value)
