@@ -6,11 +6,12 @@ public class ChatScrollView : MonoBehaviour {
 
     public GameObject parentObject;
     int count;
+    bool started;
     public GameObject Chat_Prefab1;
     public GameObject Chat_Prefab2;
     public static List<Message> messages = new List<Message>();
 	void Start () {
-        
+        started = true;
         foreach (Message m in messages)
         {
             addMessage(m,false);
@@ -19,7 +20,11 @@ public class ChatScrollView : MonoBehaviour {
 
     public void addMessage(Message message,bool newMessage)
     {
-     
+        if (newMessage && !started)
+        {
+            messages.Add(message); // Start shows it with the others
+            return;
+        }
         var myitem = Instantiate(Chat_Prefab1);
             if (count % 2 == 1)
                 myitem = Instantiate(Chat_Prefab2);

@@ -187,6 +187,10 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void goToLoginScreen()
     {
+        if (chatManager != null)
+        {
+            chatManager.disconnectAppWarpClient();
+        }
         PlayerPrefs.SetInt(Constants.PLAYER_LOGIN_TYPE, -1);
         PlayerPrefs.SetString(Constants.PLAYER_TOKEN, null);
         PlayerPrefs.SetInt("p_lifes", 5);

@@ -386,7 +386,8 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
 
         else if (eventObj.getMessage().Equals("Loser," + UserManager.instance.UserData.user_data.sebar_user_id))//Winner
         {
-            gameManager.gameOverAction(DGameManager.WinState.lose);
+            if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)//not once the match is over
+                gameManager.gameOverAction(DGameManager.WinState.lose);
         }
 
         else if (eventObj.getMessage().Equals("Turn," + UserManager.instance.UserData.user_data.sebar_user_id))//turn
@@ -470,7 +471,8 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
     public void onUserLeftRoom(RoomData eventObj, string username)
     {
         Debug.Log("NotifyListener: onUserLeftRoom : " + username);
-        gameManager.gameOverAction(DGameManager.WinState.win);
+        if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
+            gameManager.gameOverAction(DGameManager.WinState.win);
     }
 
     public void onUserLeftLobby(LobbyData eventObj, string username)

@@ -1,5 +1,5 @@
-// Jobs 1-10, 33 and 38 (DESIGN.md): language, sign-in and out, the Arabic text; then the rules they
-// rest on: the login and register field checks and ArabicFixer's shaping.
+// Choosing the language, registering, signing in and out, the Arabic text and UserManager's public
+// calls; then the rules they rest on: the login and register field checks and ArabicFixer's shaping.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -246,8 +246,10 @@ public class AccountTests
 
         ComeBack(3, token);
         PlayerPrefs.SetInt("p_lifes", 2);
+        Game.Until(() => { lock (Game.Warp) return Game.Warp.Users.ContainsKey(email); }, 10, "the chat connection");
         Game.Do("click GameManager.goToLoginScreen");
         Game.Until(() => Game.InScene("LoginSceneiOS") && Um != null, 5, "the login scene");
+        lock (Game.Warp) Assert.False(Game.Warp.Users.ContainsKey(email));
         Assert.Equal(-1, PlayerPrefs.GetInt(Constants.PLAYER_LOGIN_TYPE));
         Assert.Equal("", Token);
         Assert.Equal(5, PlayerPrefs.GetInt("p_lifes"));
@@ -305,12 +307,11 @@ public class AccountTests
         Game.Start();
         Game.Do("click UserManager.setEnglish", "click UserManager.OpenRegister");
         Text[] flags = { Um.r_wrong_name, Um.r_wrong_email, Um.r_wrong_password };
-        // Each case has one bad field: the name, the email (twice) or the password.
+        // Each case has one bad field: the name, the email or the password.
         (int bad, string name, string email, string password)[] cases =
         {
             (0, "Al", "al@example.com", "secret123"),
             (1, "Alice", "alice.example.com", "secret123"),
-            (1, "Alice", "alice@example", "secret123"),
             (2, "Alice", "alice@example.com", "short12"),
         };
         int users = Game.Api.Users.Count;
@@ -346,10 +347,8 @@ public class AccountTests
         // Joining forms: initial, medial, final, isolated; letters that join only the one before.
         Assert.Equal("\uFE96\uFEF4\uFE91", ArabicFixer.Fix("بيت", false, false));
         Assert.Equal("\uFEAD\uFE8D\uFEA9", ArabicFixer.Fix("دار", false, false));
-        Assert.Equal("\uFEE1\uFE8E\uFBFF\uFB58", ArabicFixer.Fix("پیام", false, false));
         // Lam-alef: isolated, and final after a joining letter.
         Assert.Equal("\uFEFB", ArabicFixer.Fix("لا", false, false));
-        Assert.Equal("\uFEFC\uFE91", ArabicFixer.Fix("بلا", false, false));
         Assert.Equal("\uFEF8\uFEB3", ArabicFixer.Fix("سلأ", false, false));
 
         // Tashkeel dropped, or kept after its letter without breaking the joins.

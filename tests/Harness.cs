@@ -68,6 +68,16 @@ public static class Game
         if (!held) throw new TimeoutException("timed out waiting for " + what + "\n" + Show());
     }
 
+    /// <summary>Runs a frame for each second, the clock skipped on by a second before each.</summary>
+    public static void Seconds(int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            Engine.Skip(1.01);
+            Engine.Frame();
+        }
+    }
+
     public static bool InScene(string name) { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name; }
 
     private static int users;

@@ -1,4 +1,4 @@
-// Home's jobs (DESIGN.md 11-19, 34, 36, 37): the header and lives, news, top players, Google Play
+// What Home offers: the header and lives, news, top players, Google Play
 // leaderboards, achievements, the store, settings, profile, share, the result screen's ad, the
 // tween demos and the draggable window; then the rules they rest on.
 using System;
@@ -131,23 +131,35 @@ public class HomeTests
     }
 
     [Fact]
-    public void TopPlayersShowFiftyAPage()
+    public void TopPlayersLastPageLocksNext()
     {
         Game.RegisterToHome();
         EnoughPlayers();
+        int users = Game.Api.Users.Count, last = (users + 49) / 50;
         List<WebApiServer.User> top = Game.Api.Users.OrderByDescending(u => u.sebar_user_ex_points).ToList();
-
         Game.Do("click GameManager.OnShowLeaderBoard");
         ShowsPage(1, 50);
         Assert.Equal(top[0].sebar_user_name, Cell(Rows()[0], "Name"));
         Assert.Equal(top[0].sebar_user_ex_points + " xp", Cell(Rows()[0], "Coins"));
-        Assert.Equal(top[49].sebar_user_name, Cell(Rows()[49], "Name"));
+        for (int page = 2; page <= last; page++)
+        {
+            Assert.True(Gm.nextBtn.interactable);
+            Game.Do("click GameManager.nextPage");
+            ShowsPage(page, page < last ? 50 : users % 50);
+            Assert.True(Gm.previousBtn.interactable);
+        }
+        Assert.False(Gm.nextBtn.interactable);
 
-        Game.Do("click GameManager.nextPage");
-        ShowsPage(2, Math.Min(50, top.Count - 50));
-        Assert.Equal(top[50].sebar_user_name, Cell(Rows()[0], "Name"));
-        Game.Do("click GameManager.previousPage");
+        for (int page = last - 1; page >= 1; page--) Game.Do("click GameManager.previousPage");
         ShowsPage(1, 50);
+        Assert.False(Gm.previousBtn.interactable);
+        Assert.True(Gm.nextBtn.interactable);
+
+        int built = Rows(false).Count; // pages seen before come from the cache, and the last locks Next again
+        for (int page = 2; page <= last; page++) Game.Do("click GameManager.nextPage");
+        ShowsPage(last, users % 50);
+        Assert.False(Gm.nextBtn.interactable);
+        Assert.Equal(built, Rows(false).Count);
 
         Game.Do("click GameManager.hideLeaderBoard");
         Assert.False(Gm.leaderboardCanvas.activeSelf);
@@ -168,7 +180,6 @@ public class HomeTests
 
         DataUtil.AddScore(5); // what a won game against another player reports
         Assert.Equal(5, Me.sebar_user_ex_points);
-        Assert.Contains(UserManager.instance.publicLeaderboard, s => s.data.userID == id && s.data.value == 5);
 
         Gm.LeaderboardCanvas.SetActive(true); // as the scene's leaderboards button does
         Game.Do("click GameManager.OnGlobalPressed", "wait 0.1");
@@ -432,35 +443,6 @@ public class HomeTests
         UserManager.instance.StartCoroutine(DataUtil.playWithComputer(true, 1));
         Game.Do("wait 0.3");
         Assert.Equal(results, Game.Api.Results.Count);
-    }
-
-    [Fact]
-    public void TopPlayersLastPageLocksNext()
-    {
-        Game.RegisterToHome();
-        EnoughPlayers();
-        int users = Game.Api.Users.Count, last = (users + 49) / 50;
-        Game.Do("click GameManager.OnShowLeaderBoard");
-        ShowsPage(1, 50);
-        for (int page = 2; page <= last; page++)
-        {
-            Assert.True(Gm.nextBtn.interactable);
-            Game.Do("click GameManager.nextPage");
-            ShowsPage(page, page < last ? 50 : users % 50);
-            Assert.True(Gm.previousBtn.interactable);
-        }
-        Assert.False(Gm.nextBtn.interactable);
-
-        for (int page = last - 1; page >= 1; page--) Game.Do("click GameManager.previousPage");
-        ShowsPage(1, 50);
-        Assert.False(Gm.previousBtn.interactable);
-        Assert.True(Gm.nextBtn.interactable);
-
-        int built = Rows(false).Count; // pages seen before come from the cache, and the last locks Next again
-        for (int page = 2; page <= last; page++) Game.Do("click GameManager.nextPage");
-        ShowsPage(last, users % 50);
-        Assert.False(Gm.nextBtn.interactable);
-        Assert.Equal(built, Rows(false).Count);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
-// Playing another player online (DESIGN.md jobs 23 to 27), then the rules of the chat messages
-// (ChatManager.onChatReceived, MultiplayerController.onChatReceived) and the match's timers.
+// Playing another player online (players, invitations, the match, its chat, team chat), then the
+// rules of the chat messages (ChatManager.onChatReceived, MultiplayerController.onChatReceived) and
+// the match's timers.
 // The second player is the example in its own process: it runs its frames only while it waits,
 // so what it is to do ends with a wait, and what it is sent meanwhile waits in its AppWarp client.
 using System;
@@ -227,7 +228,7 @@ public class MatchTests
         Assert.Contains("numberOfMessages \"1\"", Screen(other));
         other.Do("click GameManager.ShowChatScreen", "click ChatManager.resetChatMessage");
         string screen = Screen(other, 0.2);
-        Assert.Matches("userName \"" + a + "\"\n *userMessage \"Hello team\"", screen);
+        Assert.Single(Regex.Matches(screen, "userName \"" + a + "\"\n *userMessage \"Hello team\""));
         Assert.Contains("numberOfMessages \"0\"", screen);
     }
 
@@ -337,15 +338,10 @@ public class MatchTests
         Assert.True(g.MultiplayerLosserUI.activeSelf);
         Assert.Equal(UserManager.PlayingLevel.Idel, UserManager.instance.selectedPlayingMode);
         Game.Until(() => Recorded(me, "Lose"), 10, "the loss recorded");
-    }
-
-    private static void Seconds(int n)
-    {
-        for (int i = 0; i < n; i++)
-        {
-            Engine.Skip(1.01);
-            Engine.Frame();
-        }
+        // The match is over: a late loser message or the rival leaving does not end it again.
+        Hear(Rival, "Loser," + me);
+        mc.onUserLeftRoom(null, Rival);
+        Assert.False(g.LosserUI.activeSelf || g.WinnerUI.activeSelf);
     }
 
     [Fact]
@@ -354,16 +350,16 @@ public class MatchTests
         // While the rival is away the turn timer stands; after 30 s away the rival has lost.
         DGameManager g = SoloMatch();
         g.multiplayerController.onChatReceived(new ChatEvent(Rival, "Pause:" + Me));
-        Seconds(32);
+        Game.Seconds(32);
         Assert.True(g.MultiplayerWinnerUI.activeSelf);
         Assert.False(g.MultiplayerLosserUI.activeSelf);
         Game.Until(() => Recorded(Me, "Win"), 10, "the win recorded");
 
         // A turn not played in 30 s loses the match.
         g = SoloMatch();
-        Seconds(29);
+        Game.Seconds(29);
         Assert.False(g.MultiplayerLosserUI.activeSelf);
-        Seconds(2);
+        Game.Seconds(2);
         Assert.True(g.MultiplayerLosserUI.activeSelf);
         Game.Until(() => Recorded(Me, "Lose"), 10, "the loss recorded");
     }

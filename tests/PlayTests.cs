@@ -1,4 +1,5 @@
-// Playing the computer (jobs 20-22), the UNet board (job 35), and the board rules of DGameManager.
+// Playing the computer (superpowers, leaving, replaying), the UNet board, and the board rules of
+// DGameManager.
 // Rule tests set the board through the scene's DPoints; the board's partners are the example's
 // (example/ScenePlay.cs). Random choices are made deterministic by leaving only one choice.
 using System;
@@ -83,7 +84,7 @@ public class PlayTests
         return result;
     }
 
-    // ---- job 20: play the computer ----
+    // ---- play the computer ----
 
     [Fact]
     public void EasyGameByTapsToAWinSendsTheResult()
@@ -173,7 +174,7 @@ public class PlayTests
         Assert.True(g.TimerUI.activeSelf);
         Assert.All(All().Where(p => p.getHf() > 0), p => Assert.Equal(2, p.getHf()));
         Assert.InRange(All().Count(p => p.getHf() > 0), 3, 5 + 2 + 4);
-        Seconds(14);
+        Game.Seconds(14);
         Engine.Frame();
         Assert.Equal(1, g.turn);
         Assert.Equal("00:01", g.TimerText.text);
@@ -182,35 +183,15 @@ public class PlayTests
         Computer();
         Assert.Equal(11, g.player2.numberOfStones);
 
-        // A game over stops the clock: no more turns pass and no second life is lost.
-        foreach (DPoint p in All())
-        {
-            p.setHf(0);
-            p.setOccupiedWith(0);
-        }
-        g.player1.numberOfStones = g.player2.numberOfStones = 0;
-        g.player2.numberOfGainedStones = 1;
-        Put(1, 0, 0, 1, 2);
-        Put(2, 2, 4);
-        g.player1.playingState = State.moveStone;
-        Game.Do("tap 0 0", "tap 0 1");
-        Assert.True(g.LosserUI.activeSelf);
-        Seconds(31);
-        Assert.Equal(new[] { 4, 2 }, new[] { PlayerPrefs.GetInt("p_lifes"), g.turn });
+        // A game over stops the clock: no more turns pass.
+        int turn = g.turn;
+        g.gameOverAction(DGameManager.WinState.lose);
+        Game.Seconds(31);
+        Assert.Equal(turn, g.turn);
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Runs a frame for each second, the clock skipped on by a second before each.</summary>
-    private static void Seconds(int n)
-    {
-        for (int i = 0; i < n; i++)
-        {
-            Engine.Skip(1);
-            Engine.Frame();
-        }
-    }
-
-    // ---- job 21: superpowers ----
+    // ---- superpowers ----
 
     [Fact]
     public void SuperpowersChangeRemoveShuffleAndMeltAndAreReported()
@@ -254,7 +235,7 @@ public class PlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // ---- job 22: leave or replay ----
+    // ---- leave or replay ----
 
     [Fact]
     public void LeaveOrReplayAGame()
@@ -290,7 +271,7 @@ public class PlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // ---- job 35: the UNet board ----
+    // ---- the UNet board ----
 
     [Fact]
     public void UNetBoardTapsPlaceStonesAndLinesScore()

@@ -4,7 +4,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client.command
 {
     public static class WarpResponseResultCode
     {
-        public const byte SUCCESS = 0, AUTH_ERROR = 1, RESOURCE_NOT_FOUND = 2, BAD_REQUEST = 4, CONNECTION_ERR = 5,
+        public const byte SUCCESS = 0, AUTH_ERROR = 1, CONNECTION_ERR = 5,
             SUCCESS_RECOVERED = 8, CONNECTION_ERROR_RECOVERABLE = 9;
     }
 }

@@ -43,12 +43,11 @@ namespace com.shephertz.app42.gaming.multiplayer.client
         Thread reader;
         string userName;
 
+        /// Makes a new instance; the previous one's connection is closed and its listeners hear no more.
         public static void initialize(string apiKey, string secretKey)
         {
-            if (instance == null)
-            {
-                instance = new WarpClient();
-            }
+            instance?.Disconnect();
+            instance = new WarpClient();
         }
 
         public static void setRecoveryAllowance(int seconds) => recoveryAllowance = seconds;
@@ -108,11 +107,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 
         public void CreateRoom(string name, string owner, int maxUsers, Dictionary<string, object> tableProperties)
         {
-            Send(new JsonObject
-            {
-                ["op"] = "createRoom", ["name"] = name, ["owner"] = owner, ["max"] = maxUsers,
-                ["properties"] = JsonSerializer.SerializeToNode(tableProperties)
-            });
+            Send(new JsonObject { ["op"] = "createRoom", ["name"] = name, ["owner"] = owner, ["max"] = maxUsers });
         }
 
         /// Hands what has arrived so far to the listeners; what they cause waits for the next call.

@@ -11,8 +11,6 @@ namespace DG.Tweening
 {
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 

@@ -15,15 +15,12 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public interface IResult
     {
         string Error { get; }
-        bool Cancelled { get; }
         string RawResult { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
@@ -34,7 +31,6 @@ namespace Facebook.Unity
     internal class Result : ILoginResult, IGraphResult
     {
         public string Error { get; set; }
-        public bool Cancelled { get; set; }
         public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
 
@@ -76,7 +72,6 @@ namespace Facebook.Unity
             {
                 AccessToken.CurrentAccessToken = null;
                 result = Result.FromDictionary(new Dictionary<string, object> { { "cancelled", true } }, null);
-                result.Cancelled = true;
             }
             else
             {
@@ -94,7 +89,7 @@ namespace Facebook.Unity
         /// <summary>
         /// Answers the "me" node (leading slash optional) with the fields asked for, "id,name" when
         /// none, and always the id; a field the test user has no value for is left out, as the
-        /// Graph API does.
+        /// Graph API does. Without a login it answers the Graph API's error.
         /// </summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
@@ -106,8 +101,6 @@ namespace Facebook.Unity
             if (!IsLoggedIn)
                 return Error("An active access token must be used to query information about the current user.", "OAuthException", 2500);
             string[] parts = query.TrimStart('/').Split('?');
-            if (parts[0] != "me")
-                return Error("Unknown path components: /" + parts[0], "OAuthException", 2500);
             string fields = "id,name";
             if (parts.Length > 1)
                 foreach (string pair in parts[1].Split('&'))
@@ -123,11 +116,7 @@ namespace Facebook.Unity
             };
             Dictionary<string, object> answer = new Dictionary<string, object>();
             foreach (string field in fields.Split(',').Select(f => f.Trim()))
-            {
-                if (!user.TryGetValue(field, out string value))
-                    return Error("(#100) Tried accessing nonexisting field (" + field + ") on node type (User)", "OAuthException", 100);
-                if (value != "") answer[field] = value;
-            }
+                if (user[field] != "") answer[field] = user[field];
             answer["id"] = user["id"];
             return Result.FromDictionary(answer, null);
         }

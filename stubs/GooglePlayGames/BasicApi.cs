@@ -6,7 +6,6 @@ namespace GooglePlayGames.BasicApi
 {
     public enum LeaderboardStart
     {
-        TopScores = 1,
         PlayerCentered = 2
     }
 
@@ -17,11 +16,9 @@ namespace GooglePlayGames.BasicApi
         Social = 2
     }
 
-    /// <summary>Only best scores of all time are kept, so every span answers those.</summary>
+    /// <summary>Only best scores of all time are kept.</summary>
     public enum LeaderboardTimeSpan
     {
-        Daily = 1,
-        Weekly = 2,
         AllTime = 3
     }
 
@@ -30,18 +27,14 @@ namespace GooglePlayGames.BasicApi
         public IScore[] Scores { get; internal set; }
     }
 
+    /// <summary>The game asks for saved games and the email; the email is always given here.</summary>
     public struct PlayGamesClientConfiguration
     {
-        internal bool requestEmail;
-
         public class Builder
         {
-            private bool requestEmail;
-
-            /// <summary>Saved games are not used by the game; the call is accepted and changes nothing here.</summary>
             public Builder EnableSavedGames() { return this; }
-            public Builder RequestEmail() { requestEmail = true; return this; }
-            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration { requestEmail = requestEmail }; }
+            public Builder RequestEmail() { return this; }
+            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
         }
     }
 }

@@ -23,15 +23,12 @@ namespace GooglePlayGames
 
     public class PlayGamesLocalUser : PlayGamesUserProfile, ILocalUser
     {
-        private readonly PlayGamesPlatform platform;
         private string email = "";
-
-        internal PlayGamesLocalUser(PlayGamesPlatform platform) { this.platform = platform; }
 
         public bool authenticated { get; private set; }
 
-        /// <summary>The player's email, when the configuration asked for it (RequestEmail).</summary>
-        public string Email { get { return authenticated && platform.configuration.requestEmail ? email : ""; } }
+        /// <summary>The player's email (the game's configuration asks for it).</summary>
+        public string Email { get { return authenticated ? email : ""; } }
 
         public void Authenticate(Action<bool> callback)
         {
@@ -54,30 +51,21 @@ namespace GooglePlayGames
 
     public class PlayGamesPlatform : ISocialPlatform
     {
-        private static PlayGamesClientConfiguration config = new PlayGamesClientConfiguration();
         private static PlayGamesPlatform instance;
-        internal readonly PlayGamesClientConfiguration configuration;
-        private readonly PlayGamesLocalUser user;
-
-        private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
-        {
-            this.configuration = configuration;
-            user = new PlayGamesLocalUser(this);
-        }
+        private readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 
         public static bool DebugLogEnabled { get; set; }
 
-        /// <summary>Sets the configuration; once the platform exists the call is ignored, as the plugin does.</summary>
+        /// <summary>Once the platform exists the call is ignored, as the plugin does.</summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            if (instance == null) config = configuration;
-            else Log("PlayGamesPlatform already initialized. Ignoring this call.");
+            if (instance != null) Log("PlayGamesPlatform already initialized. Ignoring this call.");
         }
 
         /// <summary>Makes this platform Social.Active.</summary>
         public static PlayGamesPlatform Activate()
         {
-            if (instance == null) instance = new PlayGamesPlatform(config);
+            if (instance == null) instance = new PlayGamesPlatform();
             Social.Active = instance;
             return instance;
         }

@@ -21,7 +21,6 @@ namespace Server
         {
             public string Id, Name, Owner;
             public int MaxUsers;
-            public JsonNode Properties;
             public readonly List<string> JoinedUsers = new List<string>();
         }
 
@@ -153,7 +152,7 @@ namespace Server
                     return false;
                 case "createRoom":
                     room = new Room { Id = (++lastRoomId).ToString(), Name = (string)request["name"], Owner = (string)request["owner"],
-                        MaxUsers = (int)request["max"], Properties = request["properties"]?.DeepClone() };
+                        MaxUsers = (int)request["max"] };
                     Rooms[room.Id] = room;
                     break;
                 case "joinRoom":

@@ -385,7 +385,12 @@ namespace UnityEngine
                 && t != typeof(string) && !t.IsArray && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
-        /// <summary>Gives every serialized field a scene would have set an object (see DESIGN.md); the game's own components only.</summary>
+        /// <summary>
+        /// The scene-data rule: the editor's assignments are not shipped, so every serialized field a scene
+        /// would have set gets an object before Awake (an engine component a child object named like the
+        /// field, a GameObject a child, an asset a blank one, a [Serializable] class a new instance, a string
+        /// "", one of the game's components the scene's one instance); the game's own components only.
+        /// </summary>
         private static void FillSceneData(MonoBehaviour mb, IEnumerable<GameObject> scope)
         {
             if (mb.GetType().Assembly == typeof(Engine).Assembly) return;

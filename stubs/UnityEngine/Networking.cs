@@ -21,7 +21,7 @@ namespace UnityEngine
     }
 
     /// <summary>Downloads an image; texture is a blank texture of the image's size.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         private volatile bool done;
         private byte[] bytes;
@@ -60,8 +60,6 @@ namespace UnityEngine
             tex.width = bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19];
             tex.height = bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23];
         }
-
-        public void Dispose() { }
     }
 }
 
