@@ -16,7 +16,7 @@ public static class Player
     public static void Main(string[] args)
     {
         Start(args.Length > 0 ? args[0] : "LoginSceneiOS");
-        Console.WriteLine("Ready. Commands: click Type.method [arg], select Type[#n], type Type.field text, tap row col, key escape, focus on|off, wait seconds, show [Type], quit");
+        Console.WriteLine("Ready. Commands: click Type.method [arg [arg]], click Type.field (a Toggle), press NAME, select Type[#n], type Type.field text, type InputField[#n] text, drag Type x1 y1 x2 y2, tap row col, key escape, focus on|off, wait seconds, show [Type], quit");
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -44,9 +44,11 @@ public static class Player
         switch (parts[0])
         {
             case "click": Click(rest); break;
+            case "press": (Engine.LiveComponents().OfType<Button>().FirstOrDefault(b => b.name == rest && b.gameObject.activeInHierarchy) ?? throw new ArgumentException("no shown button " + rest)).onClick.Invoke(); break;
             case "select": EventSystem.current.SetSelectedGameObject(Instance(rest).gameObject); break;
             case "type": TypeText(rest); break;
             case "tap": Tap(rest); break;
+            case "drag": Drag(rest); break;
             case "key": Input.PressKey(KeyCode.Escape); Engine.Frame(); break;
             case "focus": Engine.Focus(rest == "on"); break;
             case "wait": Engine.Run(double.Parse(rest, CultureInfo.InvariantCulture)); break;
@@ -83,9 +85,12 @@ public static class Player
         int dot = p[0].LastIndexOf('.');
         Component target = Instance(p[0].Substring(0, dot));
         string name = p[0].Substring(dot + 1);
-        MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .First(x => x.Name == name && x.GetParameters().Length == (p.Length > 1 ? 1 : 0));
-        object[] args = p.Length > 1 ? new[] { Convert.ChangeType(p[1], m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) } : null;
+        // A Toggle held in that field: a tap flips it.
+        if (target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target) is Toggle toggle) { toggle.isOn = !toggle.isOn; return; }
+        MethodInfo[] named = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == name).ToArray();
+        // The argument is one text, split on spaces when the method takes two.
+        MethodInfo m = p.Length > 1 ? named.FirstOrDefault(x => x.GetParameters().Length == 1) ?? named.First(x => x.GetParameters().Length == 2) : named.First(x => x.GetParameters().Length == 0);
+        object[] args = p.Length > 1 ? p[1].Split(' ', m.GetParameters().Length).Select((a, i) => Convert.ChangeType(a, m.GetParameters()[i].ParameterType, CultureInfo.InvariantCulture)).ToArray() : null;
         object result;
         try { result = m.Invoke(target, args); }
         catch (TargetInvocationException e) { Engine.LogException(e.InnerException); return; }
@@ -96,12 +101,23 @@ public static class Player
     {
         string[] p = rest.Split(' ', 2);
         int dot = p[0].LastIndexOf('.');
-        Component owner = Instance(p[0].Substring(0, dot));
+        Component owner = Instance(dot < 0 ? p[0] : p[0].Substring(0, dot));
         FieldInfo f = owner.GetType().GetField(p[0].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        InputField input = (InputField)f.GetValue(owner);
+        // "InputField[#n]" (no dot): that shown input field itself, one no component holds.
+        InputField input = dot < 0 ? (InputField)owner : (InputField)f.GetValue(owner);
         string text = p.Length > 1 ? p[1] : "";
         input.text = text;
         input.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>A drag on that component from (x1, y1) to (x2, y2), as the EventSystem gives it: begin-drag, then drag.</summary>
+    private static void Drag(string rest)
+    {
+        string[] p = rest.Split(' ');
+        float[] xy = p.Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        Component target = Instance(p[0]);
+        ((IBeginDragHandler)target).OnBeginDrag(new PointerEventData { position = new Vector2(xy[0], xy[1]) });
+        ((IDragHandler)target).OnDrag(new PointerEventData { position = new Vector2(xy[2], xy[3]) });
     }
 
     private static void Tap(string rest)
@@ -112,7 +128,8 @@ public static class Player
         Engine.Tap(place.gameObject);
     }
 
-    /// <summary>What the screen holds: every shown object with a text, input, button, toggle or sprite, indented by depth.</summary>
+    /// <summary>What the screen holds: every shown object with a text, input, button, toggle or sprite, or not at the default
+    /// local position, rotation or scale, indented by depth.</summary>
     public static string Show(string type)
     {
         StringBuilder sb = new StringBuilder();
@@ -136,6 +153,9 @@ public static class Player
             else if (c is Image image && image.sprite != null && image.sprite.name != "") own.Append(" <" + image.sprite.name + ">");
             else if (c is SpriteRenderer sr && sr.enabled && sr.sprite != null) own.Append(" <" + sr.sprite.name + ">");
         }
+        if (go.transform.localPosition != Vector3.zero) own.Append(" at " + go.transform.localPosition);
+        if (go.transform.eulerAngles != Vector3.zero) own.Append(" rotated " + go.transform.eulerAngles);
+        if (go.transform.localScale != Vector3.one) own.Append(" scaled " + go.transform.localScale);
         StringBuilder children = new StringBuilder();
         bool any = false;
         foreach (Transform child in go.transform) any |= ShowObject(child.gameObject, depth + 1, children);

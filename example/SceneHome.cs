@@ -18,9 +18,14 @@ public static partial class Scenes
         gm.CM = cam;
         gm.Badges = Sprites("badge", 7);
         gm.lifesImages = new GameObject[5];
+        for (int i = 0; i < 5; i++) (gm.lifesImages[i] = Obj("lifesImages " + i, gm.gameObject)).AddComponent<Image>().sprite = new Sprite { name = "life" };
         Caption(gm.gameObject, "Home", "الرئيسية");
         Add<HideAtNoLogin>("SignedInOnly", gm.gameObject).gameObject.AddComponent<Text>().text = "Profile and teams";
         Add<DragableWindow>("ChatWindow", gm.gameObject);
+        gm.ExitCanvas = Obj("ExitCanvas", gm.gameObject);
+        Caption(gm.ExitCanvas, "Do you want to exit?", "هل تريد الخروج؟");
+        gm.ExitCanvasMessage = Obj("ExitCanvasMessage", gm.ExitCanvas, false);
+        Caption(gm.ExitCanvasMessage, "Closing the game ...", "جاري إغلاق اللعبة ...");
 
         gm.StoreCanvas = Obj("StoreCanvas", gm.gameObject);
         StoreManager store = gm.StoreCanvas.AddComponent<StoreManager>();
@@ -74,6 +79,10 @@ public static partial class Scenes
         gm.leaderBoardScrollView = board;
         board.LeaderBoard_Prefab = Engine.NewPrefab("LeaderBoardItem");
         board.LeaderBoard_Prefab.AddComponent<LeaderBoardViewItem>();
+        // The menu's leaderboards button opens the canvas at the global list.
+        Button leaderboards = Add<Button>("LeaderboardsButton", gm.gameObject);
+        leaderboards.onClick.AddListener(() => gm.LeaderboardCanvas.SetActive(true));
+        leaderboards.onClick.AddListener(gm.OnGlobalPressed);
 
         gm.leaderboardCanvas = Obj("TopPlayersCanvas", gm.gameObject, false);
         gm.leaderboardCanvas.AddComponent<ContentSizeFitter>();

@@ -49,6 +49,8 @@ public static partial class Scenes
         select.MemberUI = Obj("MemberUI", gm.TeamsCanvas, false);
         TeamMemberUI member = select.MemberUI.AddComponent<TeamMemberUI>();
         member.MyTeam = Obj("MyTeam", select.MemberUI);
+        member.myTeamContestGameObject = Obj("myTeamContestGameObject", select.MemberUI);
+        member.myTeamContestTime = Add<Text>("myTeamContestTime", member.myTeamContestGameObject);
         teams.MemberTeamDetails = Obj("TeamDetails", member.MyTeam);
         teams.MemberTeamMemberPrefab = MemberItem(Obj("Members", member.MyTeam), false);
         member.OtherTeams = Obj("OtherTeams", select.MemberUI);
@@ -62,6 +64,8 @@ public static partial class Scenes
         select.OwnerUI = Obj("OwnerUI", gm.TeamsCanvas, false);
         TeamOwnerUI owner = select.OwnerUI.AddComponent<TeamOwnerUI>();
         owner.MyTeam = Obj("MyTeam", select.OwnerUI);
+        owner.myTeamContestGameObject = Obj("myTeamContestGameObject", select.OwnerUI);
+        owner.myTeamContestTime = Add<Text>("myTeamContestTime", owner.myTeamContestGameObject);
         teams.OwnerTeamDetails = Obj("TeamDetails", owner.MyTeam);
         teams.OwnerTeamMemberPrefab = MemberItem(Obj("Members", owner.MyTeam), true);
         owner.OtherTeams = Obj("OtherTeams", select.OwnerUI);
@@ -88,7 +92,11 @@ public static partial class Scenes
         ATeamMembers rivals = gm.TeamMemberCanvas.AddComponent<ATeamMembers>();
         rivals.CM = cam;
         rivals.parentObject = Obj("Members", gm.TeamMemberCanvas);
-        rivals.User_Prefab = Add<ContestTeamMember>("ContestMemberItem", rivals.parentObject, false).gameObject;
+        ContestTeamMember rival = Add<ContestTeamMember>("ContestMemberItem", rivals.parentObject, false);
+        rival.winTXT = Label("winTXT", rival.gameObject, "Win", false);
+        rival.loseTXT = Label("loseTXT", rival.gameObject, "Lose", false);
+        rival.ingameTXT = Label("ingameTXT", rival.gameObject, "In game", false);
+        rivals.User_Prefab = rival.gameObject;
     }
 
     /// <summary>A team's row: its name, members and rank, and its button (join, or invite to a contest; members have none).</summary>
@@ -121,6 +129,8 @@ public static partial class Scenes
         item.accepted = Add<Button>("Accept", item.gameObject);
         Add<Button>("Reject", item.gameObject);
         list.TeamInvitation_Prefab = item.gameObject;
+        list.notificationCounter = Obj("notificationCounter", tab, false);
+        list.notificationCounterTXT = Add<Text>("notificationCounterTXT", list.notificationCounter);
         return tab;
     }
 }

@@ -37,10 +37,15 @@ public static partial class Scenes
         game.player2.isComputerPlayer = true;
         game.ad = Obj("ad", game.gameObject);
         game.ad.AddComponent<NativeAdTest>();
-        // The panels the game shows on an event are hidden at load.
+        // The panels the game shows on an event are hidden at load; the result, back and waiting panels hold their caption.
         foreach (string panel in new[] { "yourTurn", "removeStoneObject", "waitingPlayer", "WinnerUI", "LosserUI", "DrawUI", "recoverConnectionPanel",
             "MultiplayerWinnerUI", "MultiplayerLosserUI", "MultiplayerDrawUI", "BackUI", "DeclineUI", "noPlayerCanvas" })
             Set(game, panel, Obj(panel, game.gameObject, false));
+        Caption(game.WinnerUI, "You win!", "لقد فزت!"); Caption(game.MultiplayerWinnerUI, "You win!", "لقد فزت!");
+        Caption(game.LosserUI, "You lose", "لقد خسرت"); Caption(game.MultiplayerLosserUI, "You lose", "لقد خسرت");
+        Caption(game.DrawUI, "Draw", "تعادل"); Caption(game.MultiplayerDrawUI, "Draw", "تعادل");
+        Caption(game.BackUI, "Leave the game? You lose a life", "مغادرة اللعبة؟ ستخسر حياة");
+        Caption(game.waitingPlayer, "Waiting for the other player", "في انتظار اللاعب الآخر");
         Add<SuperPowers>("SuperPowers", game.gameObject);
 
         game.ChatUI = Obj("ChatUI", game.gameObject);
