@@ -181,8 +181,7 @@ public class HomeTests
         DataUtil.AddScore(5); // what a won game against another player reports
         Assert.Equal(5, Me.sebar_user_ex_points);
 
-        Gm.LeaderboardCanvas.SetActive(true); // as the scene's leaderboards button does
-        Game.Do("click GameManager.OnGlobalPressed", "wait 0.1");
+        Game.Do("press LeaderboardsButton", "wait 0.1");
         LeaderBoardViewItem mine = Engine.LiveComponents().OfType<LeaderBoardViewItem>().Single(r => r.Name.text == "Gina Home");
         Assert.Equal("5", mine.Score.text);
         Assert.Equal("selected_global", Gm.GlobalButton.image.sprite.name);
