@@ -72,9 +72,9 @@ public class TeamMemberUI : MonoBehaviour
     {
         if (UserManager.instance.currentContest != null)
         {
-            // created_at is only null-checked here. Both date strings must match yyyy-MM-dd
+            // An empty created_at means no contest. Both date strings must match yyyy-MM-dd
             // HH:mm:ss or ParseExact throws, and that happens every frame.
-            if (!UserManager.instance.currentContest.contest_data.team_constant_status.Equals("Ended") && UserManager.instance.currentContest.contest_data.created_at != null)
+            if (!UserManager.instance.currentContest.contest_data.team_constant_status.Equals("Ended") && UserManager.instance.currentContest.contest_data.created_at != string.Empty)
             {
                 myTeamContest.gameObject.SetActive(true);
                 myTeamContestGameObject.gameObject.SetActive(true);

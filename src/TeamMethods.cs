@@ -965,9 +965,6 @@ public class TeamMethods : MonoBehaviour {
             form.AddField("token", PlayerPrefs.GetString(Constants.PLAYER_TOKEN));
             form.AddField("teamid", teamId.ToString());
             form.AddField("status", "Accepted");
-            // Needs a current contest; when it is null this line throws before the request is
-            // sent.
-            UserManager.instance.currentContest.contest_data.team_constant_status = "Accepted";
 
             UnityWebRequest www = UnityWebRequest.Post(Constants.URL_ACCEPT_REJECT_TEAM, form);
             yield return www.Send();

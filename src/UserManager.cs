@@ -763,6 +763,7 @@ public class UserManager : MonoBehaviour
         }
         else
         {
+            currentContest = null;
             StartCoroutine(loadNoTeamNotifications());
         }
     }

@@ -149,6 +149,8 @@ public class TeamTests
         Assert.False(Game.The<SelectTeamsUI>().BeginnerUI.activeSelf);
         Game.Until(() => MemberRows().SequenceEqual(new[] { Me.sebar_user_name + "(ID:" + Me.sebar_user_id + ")" }), 10, "the owner's row");
         Assert.Equal(name + "(ID:" + t + ")", Game.The<TeamOwnerUI>().myTeamName.text);
+        // A new team has had no contest: no report.
+        Assert.False(Game.The<ContestReport>().gameObject.activeInHierarchy);
         // The owner's own row can't remove the owner.
         Assert.False(Shown<TeamMemberViewItem>()[0].transform.Find("Remove").gameObject.activeSelf);
         // Other teams leave out the player's own.
@@ -409,6 +411,11 @@ public class TeamTests
         Game.Do("click ContestReport.HideReport", "wait 0.1");
         Assert.False(report.gameObject.activeSelf);
 
+        // An empty contest (as the serialized one before any is loaded) shows none.
+        UserManager.instance.currentContest.contest_data = new Contest { team_constant_status = "", created_at = "" };
+        Game.Do("wait 0.1");
+        Assert.False(member.myTeamContestGameObject.activeSelf || member.contestPlayButton.gameObject.activeSelf);
+
         // No contest.
         member.leaveTeamButton.gameObject.SetActive(false);
         UserManager.instance.currentContest = null;
@@ -422,7 +429,7 @@ public class TeamTests
     {
         Game.RegisterToHome();
         UserManager.instance.Team_Info.team.team_id = 40;
-        UserManager.instance.currentContest.contest_data.team_constant_id = 70;
+        UserManager.instance.currentContest = new ContestResponse { contest_data = new Contest { team_constant_id = 70 } };
         ChatManager chat = Game.The<ChatManager>();
         GameManager gm = Game.The<GameManager>();
         void Notice(string type, string sender)
