@@ -16,7 +16,7 @@ public static class Player
     public static void Main(string[] args)
     {
         Start(args.Length > 0 ? args[0] : "LoginSceneiOS");
-        Console.WriteLine("Ready. Commands: click Type.method [arg [arg]], click Type.field (a Toggle), press NAME, select Type[#n], type Type.field text, type InputField[#n] text, drag Type x1 y1 x2 y2, tap row col, key escape, focus on|off, wait seconds, show [Type], quit");
+        Console.WriteLine("Ready. Commands (README.md): click, press, select, type, drag, tap, key, focus, wait, show, quit");
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -1,4 +1,4 @@
-// Teams and team contests (jobs 28 to 32): the player in this process acts through the game; the
+// Teams and team contests (browse, create, join, members, contests): the player in this process acts through the game; the
 // other players post the game's own forms to the web API, or (for a match) run as a second game.
 using System;
 using System.Collections.Generic;
@@ -31,6 +31,20 @@ public class TeamTests
         string email = name.ToLowerInvariant() + "@example.com";
         JsonNode r = Post("User/Register", ("username", name), ("email", email), ("password", "secret123"));
         return ((string)r["token"], (int)r["user_data"]["sebar_user_id"], email);
+    }
+
+    /// <summary>A new player joins a new open team from the other teams' list: the team's owner and id.</summary>
+    private static ((string token, int id, string email) owner, int team) JoinNewOpenTeam(string ownerName, string teamName)
+    {
+        var owner = NewUser(Name(ownerName));
+        string name = Name(teamName);
+        int t = NewTeam(owner.token, name);
+        Game.RegisterToHome();
+        Game.Do("click GameManager.OnShowTeams", "click BeginnerUI.OtherTeamsClick");
+        Game.Until(() => TeamRows().Contains(name + "(ID:" + t + ")"), 10, "the open team");
+        Game.Do(Select<OtherTeamsViewItem>(i => i.getTeamId() == t), "click TeamMethods.OnJoinTeam");
+        Game.Until(() => Me.user_team == t && UserManager.instance.Team_Info.team.team_id == t, 10, "the team joined");
+        return (owner, t);
     }
 
     private static int NewTeam(string token, string name, bool closed = false)
@@ -105,8 +119,6 @@ public class TeamTests
         return Me.user_team;
     }
 
-    // ---- job 28 ----
-
     [Fact]
     public void TeamsAreBrowsedAndSearchedByNameOrId()
     {
@@ -128,8 +140,6 @@ public class TeamTests
         SearchTeams(o.ToString());
         Game.Until(() => TeamRows().SequenceEqual(new[] { owls + "(ID:" + o + ")" }), 10, "the search by id");
     }
-
-    // ---- job 29 ----
 
     [Fact]
     public void ClosedTeamIsCreatedAndShownToItsOwner()
@@ -159,24 +169,15 @@ public class TeamTests
         Assert.DoesNotContain(Shown<OtherTeamsViewItem>(), i => i.getTeamId() == t);
     }
 
-    // ---- job 30 ----
-
     [Fact]
     public void OpenTeamIsJoinedAndInvitationsAnswered()
     {
-        var owner = NewUser(Name("Robin"));
-        string robins = Name("Robins");
-        int r = NewTeam(owner.token, robins);
-        Game.RegisterToHome();
-        Game.Do("click GameManager.OnShowTeams", "click BeginnerUI.OtherTeamsClick");
-        Game.Until(() => TeamRows().Contains(robins + "(ID:" + r + ")"), 10, "the open team");
-        Game.Do(Select<OtherTeamsViewItem>(i => i.getTeamId() == r), "click TeamMethods.OnJoinTeam");
-        Game.Until(() => Me.user_team == r && UserManager.instance.Team_Info.team.team_id == r, 10, "the team joined");
+        int r = JoinNewOpenTeam("Robin", "Robins").team;
         Assert.Equal(r, UserWithId(Me.sebar_user_id).user_team);
         Game.Do("click GameManager.OnShowTeams");
         Assert.True(Game.The<SelectTeamsUI>().MemberUI.activeSelf);
         Game.Until(() => Game.The<TeamMemberUI>().myTeamMembers.text == "2/" + WebApiServer.Data.team_max_members + " Members", 10, "the member's team");
-        // ... and leaves it (job 31).
+        // ... and leaves it.
         Game.Do("click TeamMemberUI.ShowLeaveView", "click TeamMethods.OnDeleteTeamMember");
         Game.Until(() => Me.user_team == 0 && !Game.The<GameManager>().TeamsCanvas.activeSelf, 10, "the team left");
         Assert.Equal(0, UserWithId(Me.sebar_user_id).user_team);
@@ -201,8 +202,6 @@ public class TeamTests
         Game.Until(() => Me.user_team == ja && !Game.The<GameManager>().TeamsCanvas.activeSelf, 10, "the invitation accepted");
         Assert.Equal(ja, UserWithId(me).user_team);
     }
-
-    // ---- job 31 ----
 
     [Fact]
     public void OwnerListsSearchesInvitesRemovesAndDeletes()
@@ -244,14 +243,7 @@ public class TeamTests
     [Fact]
     public void RemovedMemberIsToldThroughTheChat()
     {
-        var owner = NewUser(Name("Finch"));
-        string finches = Name("Finches");
-        int t = NewTeam(owner.token, finches);
-        Game.RegisterToHome();
-        Game.Do("click GameManager.OnShowTeams", "click BeginnerUI.OtherTeamsClick");
-        Game.Until(() => TeamRows().Contains(finches + "(ID:" + t + ")"), 10, "the team");
-        Game.Do(Select<OtherTeamsViewItem>(i => i.getTeamId() == t), "click TeamMethods.OnJoinTeam");
-        Game.Until(() => Me.user_team == t, 10, "the team joined");
+        var (owner, t) = JoinNewOpenTeam("Finch", "Finches");
         using (Game.OtherPlayer other = SignedIn(owner.email))
         {
             // The owner's list: the owner, then this player.
@@ -263,8 +255,6 @@ public class TeamTests
         Game.Do("click GameManager.OnShowTeams");
         Assert.True(Game.The<SelectTeamsUI>().BeginnerUI.activeSelf);
     }
-
-    // ---- job 32 ----
 
     [Fact]
     public void ContestInvitationsAreSentAnsweredShownAndLeft()
