@@ -71,7 +71,9 @@ public static class Player
     {
         string[] p = spec.Split('#');
         Type type = FindType(p[0]);
-        List<Component> all = Engine.LiveComponents().Where(type.IsInstanceOfType).ToList();
+        // In the order the screen shows them (the hierarchy's), as `show` lists them.
+        List<Component> all = Engine.LiveObjects().Where(g => g.transform.parent == null)
+            .SelectMany(g => g.GetComponentsInChildren<Component>()).Where(type.IsInstanceOfType).ToList();
         List<Component> active = all.Where(c => c.gameObject.activeInHierarchy).ToList();
         List<Component> pool = active.Count > 0 ? active : all;
         int n = p.Length > 1 ? int.Parse(p[1]) : 1;
