@@ -71,7 +71,7 @@ public static class Player
     {
         string[] p = spec.Split('#');
         Type type = FindType(p[0]);
-        // In the order the screen shows them (the hierarchy's), as `show` lists them.
+        // In the hierarchy's order, as `show` lists them.
         List<Component> all = Engine.LiveObjects().Where(g => g.transform.parent == null)
             .SelectMany(g => g.GetComponentsInChildren<Component>()).Where(type.IsInstanceOfType).ToList();
         List<Component> active = all.Where(c => c.gameObject.activeInHierarchy).ToList();

@@ -385,12 +385,7 @@ namespace UnityEngine
                 && t != typeof(string) && !t.IsArray && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
-        /// <summary>
-        /// The scene-data rule: the editor's assignments are not shipped, so every serialized field a scene
-        /// would have set gets an object before Awake (an engine component a child object named like the
-        /// field, a GameObject a child, an asset a blank one, a [Serializable] class a new instance, a string
-        /// "", one of the game's components the scene's one instance); the game's own components only.
-        /// </summary>
+        /// <summary>The scene-data rule: the editor's assignments are not shipped, so before Awake every serialized field a scene would have set gets an object (SceneValue); the game's own components only.</summary>
         private static void FillSceneData(MonoBehaviour mb, IEnumerable<GameObject> scope)
         {
             if (mb.GetType().Assembly == typeof(Engine).Assembly) return;
