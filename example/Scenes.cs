@@ -1,6 +1,7 @@
 // The scenes, built as Unity would load them from the scene files: only what the scene-data rule
-// (Engine.FillSceneData gives every serialized field a scene would set an object) cannot know is set here: which object holds which of the game's components, the
-// prefabs, tags, the board, array sizes and the few values a designer typed in.
+// (Engine.FillSceneData gives every serialized field a scene would set an object) cannot know is
+// set here: which object holds which of the game's components, the prefabs, tags, the board, array
+// sizes and the few values a designer typed in.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
