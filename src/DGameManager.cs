@@ -195,8 +195,10 @@ public class DGameManager : MonoBehaviour
                     contestRound = JsonUtility.FromJson<Round>(www2.downloadHandler.text.ToString());
                     Debug.Log("get Round " + contestRound.roundid);
                 }
+                www2.Dispose();
             }
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -459,6 +461,7 @@ public class DGameManager : MonoBehaviour
         {
             Debug.Log("SendTeamChat result " + www.downloadHandler.text.ToString());
         }
+        www.Dispose();
     }
 
     void GameOver()
@@ -604,6 +607,8 @@ public class DGameManager : MonoBehaviour
         // Counted before turn changes, so this is the outgoing player's movable stones.
         int previousMovableStones = getMovableStones().Count;
         getCurrentPlayer().playingState = DPlayer.DPlayingStates.idle;
+        // A second play not taken in this turn is lost with it.
+        getCurrentPlayer().numberOfNextPlays = 1;
         if (turn == 1)
         {
             turn = 2;

@@ -38,9 +38,9 @@ public class DPoint : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        // Touches count only while the manager's pauseTimer is set, and only when exactly one
-        // finger is down.
-        if (Input.touchCount == 1 && manager.pauseTimer)
+        // Touches count only while the manager's pauseTimer is set, only when exactly one
+        // finger is down, and once a tap, when it ends.
+        if (Input.touchCount == 1 && manager.pauseTimer && Input.GetTouch(0).phase == TouchPhase.Ended)
         {
             Vector3 worldPoint = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
             Vector2 touchPos = new Vector2(worldPoint.x, worldPoint.y);

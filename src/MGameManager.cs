@@ -172,8 +172,8 @@ public class MGameManager : MonoBehaviour {
             sebarLogoAnimator.SetBool("Show", true);
 
             // Removing an opponent stone comes first; if none can be removed, the opponent loses a
-            // stone from hand instead; if neither is possible, a player with no stones in hand
-            // moves instead.
+            // stone from hand instead and the turn passes; if neither is possible, a player with no
+            // stones in hand moves instead.
             if (getRemovableStones().Count > 0)
             {
                 getCurrentPlayer().playingState = MPlayer.MPlayingStates.removeStone;
@@ -182,6 +182,17 @@ public class MGameManager : MonoBehaviour {
             {
                 getOtherPlayer().hideStone();
                 getCurrentPlayer().numberOfGainedStones++;
+                getCurrentPlayer().numberOfNextPlays = 1;
+                getCurrentPlayer().playingState = MPlayer.MPlayingStates.idle;
+                turn = turn == 1 ? 2 : 1;
+                if (canAddStone())
+                {
+                    getCurrentPlayer().playingState = MPlayer.MPlayingStates.addStone;
+                }
+                else if (getMovableStones().Count > 0)
+                {
+                    getCurrentPlayer().playingState = MPlayer.MPlayingStates.moveStone;
+                }
             }
             else if (getMovableStones().Count > 0 && getCurrentPlayer().numberOfStones == 0)
             {

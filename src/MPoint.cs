@@ -33,10 +33,10 @@ public class MPoint : NetworkBehaviour {
     // Update is called once per frame
     void Update()
     {
-        // Reports a touch only when it ends. Every point reacts to the same touch, so all points
-        // forward it, not only the one under the finger.
+        // Reports a touch only when it ends, and only on the point whose collider lies under it.
         if (Input.touchCount > 0) {
-            if (Input.GetTouch(0).phase == TouchPhase.Ended) {
+            Vector3 worldPoint = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            if (Input.GetTouch(0).phase == TouchPhase.Ended && GetComponent<Collider2D>() == Physics2D.OverlapPoint(new Vector2(worldPoint.x, worldPoint.y))) {
                 if(isLocalPlayer)
                 manager.notifyMPointTouched(this);
             }

@@ -114,6 +114,7 @@ public class SuperPowers : MonoBehaviour
         {
             Debug.Log(www.downloadHandler.text);
         }
+        www.Dispose();
     }
     //when superPower icon is pressed
     public void animateView()

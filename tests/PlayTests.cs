@@ -289,6 +289,12 @@ public class PlayTests
         string shown = Game.Show();
         Assert.Contains("Player1Line \"Lines: 1\"", shown);
         Assert.Contains("Player1Stones \"Gain: 1\"", shown);
+
+        // A line with none of the other's stones removable takes one from its hand and passes the turn.
+        MGameManager.boardPoints[2, 4].occupiedWith = 2;
+        Game.Do("tap 2 6");
+        Assert.Equal(new[] { 1, 8, 1 }, new[] { m.turn, m.player1.numberOfStones, m.player2.numberOfGainedStones });
+        Assert.Equal(MPlayer.MPlayingStates.addStone, m.player1.playingState);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -353,6 +359,14 @@ public class PlayTests
         Game.Do("tap 0 3");
         Assert.Equal(new[] { 11, 2, 2 }, new[] { g.player2.numberOfStones, g.player1.numberOfGainedStones, g.turn });
         Assert.Equal(2, P(2, 1).getOccupiedWith());
+
+        // Two lines at a side with nothing to take: the second play goes with the turn.
+        g.changeTurn();
+        Put(1, 1, 2, 1, 4, 2, 3);
+        Game.Do("tap 1 3");
+        g.changeTurn();
+        Game.Do("tap 1 6");
+        Assert.Equal(2, g.turn);
     }
 
     [Fact]
