@@ -64,9 +64,9 @@ public class ATeamMembers : MonoBehaviour
         UnityWebRequest www = UnityWebRequest.Post(Constants.URL_GET_TEAM_MEMBERS, form);
         yield return www.Send();
 
-        // Only network errors are caught here; loading is cleared on both paths so the spinner
+        // Network and HTTP errors are caught here; loading is cleared on both paths so the spinner
         // state never sticks.
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.responseCode >= 400)
         {
             Debug.Log("Error www is " + www.error);
         }
@@ -103,6 +103,7 @@ public class ATeamMembers : MonoBehaviour
                 }
             }
         }
+        www.Dispose();
         loading = false;
     }
 

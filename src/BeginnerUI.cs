@@ -23,8 +23,7 @@ public class BeginnerUI : MonoBehaviour {
 	}
 	
 	public void MyTeamClick () {
-		// Every click handler selects MyTeamButton, not the clicked button. The highlight comes
-		// only from the sprite swaps.
+		// Each click handler selects its own button and swaps the sprites to match.
 		MyTeamButton.Select();
 		MyTeamButton.image.sprite = Selected;
 		OtherTeamsButton.image.sprite = NotSelected;
@@ -35,7 +34,7 @@ public class BeginnerUI : MonoBehaviour {
 	}
 
 	public void OtherTeamsClick () {
-		MyTeamButton.Select();
+		OtherTeamsButton.Select();
 		MyTeamButton.image.sprite = NotSelected;
 		OtherTeamsButton.image.sprite = Selected;
 		NotificationsButton.image.sprite = NotSelected;
@@ -45,7 +44,7 @@ public class BeginnerUI : MonoBehaviour {
 	}
 
 	public void NotificationsClick () {
-		MyTeamButton.Select();
+		NotificationsButton.Select();
 		MyTeamButton.image.sprite = NotSelected;
 		OtherTeamsButton.image.sprite = NotSelected;
 		NotificationsButton.image.sprite = Selected;

@@ -55,8 +55,8 @@ public class ContestTeamMember : MonoBehaviour {
                 break;
             }
         }
-        // Each round updates the row in turn, so the last round decides what shows: a later
-        // unrelated round can override a member's running or ended state.
+        // The first round, when it is not the member's, sets the plain row; each of the member's
+        // rounds then sets its state, and later unrelated rounds leave it.
         for (int j = 0; j < rounds.Length; j++)
         {
             Debug.Log(j + " single_constant_player1_id " + rounds[j].single_constant_player1_id);
@@ -94,7 +94,7 @@ public class ContestTeamMember : MonoBehaviour {
 
                 }
             }
-            else
+            else if (j == 0)
             {
                 if (!played)
                 {

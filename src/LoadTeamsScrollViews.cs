@@ -46,15 +46,18 @@ public class LoadTeamsScrollViews : MonoBehaviour {
 
     public void loadTeams()
     {
+        ResetOtherTeams();
+        ResetMembers();
         StartCoroutine(LoadAllTeams());
     }
     IEnumerator LoadAllTeams()
     {
-        www = UnityWebRequest.Get(Constants.URL_GET_ALL_TEAMS);
+        UnityWebRequest www = UnityWebRequest.Get(Constants.URL_GET_ALL_TEAMS);
 
-        // The screen fills only after the request completes; on a network error nothing is shown.
+        // The screen fills only after the request completes; on a network or HTTP error nothing is
+        // shown.
         yield return www.Send();
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.responseCode >= 400)
         {
             Debug.Log("Error www ");
 
@@ -72,6 +75,7 @@ public class LoadTeamsScrollViews : MonoBehaviour {
             
             OthersScrollViewFiller();
         }
+        www.Dispose();
     }
 
     void LoadTeamOwnerDetails()
@@ -125,10 +129,10 @@ public class LoadTeamsScrollViews : MonoBehaviour {
         form.AddField("token", PlayerPrefs.GetString(Constants.PLAYER_TOKEN));
         form.AddField("teamid", UserManager.instance.UserData.user_data.user_team);
 
-        www = UnityWebRequest.Post(Constants.URL_GET_TEAM_MEMBERS, form);
+        UnityWebRequest www = UnityWebRequest.Post(Constants.URL_GET_TEAM_MEMBERS, form);
 
         yield return www.Send();
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.responseCode >= 400)
         {
             Debug.Log("Error www ");
 
@@ -139,6 +143,7 @@ public class LoadTeamsScrollViews : MonoBehaviour {
             Members = JsonUtility.FromJson<TeamMembers>(www.downloadHandler.text.ToString());
             TeamMembersFiller();
         }
+        www.Dispose();
     }
 
     public void TeamMembersFiller()

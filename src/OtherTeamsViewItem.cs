@@ -113,16 +113,17 @@ public class OtherTeamsViewItem : MonoBehaviour
 
                 if (ThemeManager.instance.isArabic())
                 {
-                    ShowMessagePopup(ArabicFixer.Fix("تم ارسال التحدي بنجاح", false, false));
+                    ShowMessagePopup(ArabicFixer.Fix("لم يتم ارسال التحدي", false, false));
                 }
                 else
                 {
-                    ShowMessagePopup("The challange has been sent Successfully.");
+                    ShowMessagePopup("The challenge could not be sent.");
                 }
 
             }
 
         }
+        www.Dispose();
     }
 
     void ShowMessagePopup(string m)

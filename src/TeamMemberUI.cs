@@ -72,9 +72,9 @@ public class TeamMemberUI : MonoBehaviour
     {
         if (UserManager.instance.currentContest != null)
         {
-            // An empty created_at means no contest. Both date strings must match yyyy-MM-dd
-            // HH:mm:ss or ParseExact throws, and that happens every frame.
-            if (!UserManager.instance.currentContest.contest_data.team_constant_status.Equals("Ended") && UserManager.instance.currentContest.contest_data.created_at != string.Empty)
+            // An empty created_at or end_contest means no contest. Both date strings must match
+            // yyyy-MM-dd HH:mm:ss or ParseExact throws, and that happens every frame.
+            if (!UserManager.instance.currentContest.contest_data.team_constant_status.Equals("Ended") && UserManager.instance.currentContest.contest_data.created_at != string.Empty && UserManager.instance.currentContest.contest_data.end_contest != string.Empty)
             {
                 myTeamContest.gameObject.SetActive(true);
                 myTeamContestGameObject.gameObject.SetActive(true);

@@ -89,8 +89,8 @@ public class TeamMethods : MonoBehaviour {
             loadingMessage.text = "Creating ...";
         }
         loadingScreen.SetActive(true);
-        // The loading screen stays up until the coroutine hides it; on a network error, or a reply
-        // that parses with a nonzero status, it is never hidden.
+        // The loading screen stays up until the coroutine hides it; on a reply that parses with a
+        // nonzero status it is never hidden.
         StartCoroutine(CreateNewTeam(name, privacy));
     }
 
@@ -111,7 +111,7 @@ public class TeamMethods : MonoBehaviour {
 
         if (www.isNetworkError)
         {
-
+            loadingScreen.SetActive(false);
             Debug.Log("Error www is " + www.error);
 
         }
@@ -149,6 +149,7 @@ public class TeamMethods : MonoBehaviour {
 
                 if (www.isNetworkError)
                 {
+                    loadingScreen.SetActive(false);
                     Debug.Log("Error www is " + www.error);
                 }
                 else
@@ -255,9 +256,8 @@ public class TeamMethods : MonoBehaviour {
         // Old results are cleared before the request, so a failed search leaves the list empty.
         loadTeams.ResetOtherTeams();
         InputField textobj = EventSystem.current.currentSelectedGameObject.GetComponentInParent<InputField>();
-        // Reads the displayed text of the field, not any original text kept by an Arabic input
-        // script.
-        string name = textobj.textComponent.text;
+        // Reads the typed text of the field, not the shaped or cut text it displays.
+        string name = textobj.text;
         Debug.Log(name + " entered");
         StartCoroutine(SearchTeamsByName(name));
     }
@@ -304,7 +304,7 @@ public class TeamMethods : MonoBehaviour {
         // Clears earlier user results before searching.
         loadTeams.ResetSearchUsers();
         
-        string name = MemberSearch.textComponent.text;
+        string name = MemberSearch.text;
       
         StartCoroutine(Search(name));
     }
@@ -852,10 +852,12 @@ public class TeamMethods : MonoBehaviour {
                         {
                             UserManager.instance.currentContest = null;
                         }
-                        // When the contest has ended, currentContest is null here and these calls
-                        // throw.
-                        chatManager.AcceptChallenge(UserManager.instance.currentContest.contest_data.team2_id.ToString());
-                        chatManager.AcceptChallenge(UserManager.instance.currentContest.contest_data.team1_id.ToString());
+                        // When the contest has ended, currentContest is null and chat is not told.
+                        if (UserManager.instance.currentContest != null)
+                        {
+                            chatManager.AcceptChallenge(UserManager.instance.currentContest.contest_data.team2_id.ToString());
+                            chatManager.AcceptChallenge(UserManager.instance.currentContest.contest_data.team1_id.ToString());
+                        }
 
                         // Only an accepted challenge switches to the team screen.
                         if (accept)
@@ -883,7 +885,7 @@ public class TeamMethods : MonoBehaviour {
     {
         ContestReport.hidden = true;
         UserManager.instance.loadTeam();
-        StartCoroutine(teamde_active());
+        gMScript.StartCoroutine(teamde_active());
 
     }
   
@@ -894,9 +896,8 @@ public class TeamMethods : MonoBehaviour {
     IEnumerator teamde_active()
     {
         gameObject.SetActive(false);
-        // Coroutines stop when their object is disabled, but this one resumes after the wait
-        // because it was started on this MonoBehaviour from loadContest while the object was
-        // active.
+        // Coroutines stop when their object is disabled, so loadContest runs this one on the game
+        // manager, whose object stays active.
         yield return new WaitForSeconds(.2f);
         gameObject.SetActive(true);
     }

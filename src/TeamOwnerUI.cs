@@ -245,6 +245,7 @@ public class TeamOwnerUI : MonoBehaviour
         {
             Debug.Log("UserLoginWithToken: User Status " + www.downloadHandler.text);
         }
+        www.Dispose();
     }
 
     public void NotificationsClick()

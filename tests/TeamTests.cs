@@ -9,6 +9,7 @@ using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using ZalvoLia;
 
 public class TeamTests
 {
@@ -129,6 +130,10 @@ public class TeamTests
         Game.Do("click GameManager.OnShowTeams", "click BeginnerUI.OtherTeamsClick");
         Game.Until(() => TeamRows().Contains(owls + "(ID:" + o + ")") && TeamRows().Contains(falcons + "(ID:" + f + ")"), 10, "the teams");
         Assert.True(Game.The<BeginnerUI>().OtherTeams.activeInHierarchy);
+        // Reloaded, the list holds each team once.
+        int rows = TeamRows().Count;
+        Game.Do("click LoadTeamsScrollViews.loadTeams", "wait 1");
+        Assert.Equal(rows, TeamRows().Count);
         // Without a team, a closed team offers no Join.
         OtherTeamsViewItem closed = Shown<OtherTeamsViewItem>().First(t => t.getTeamId() == o);
         Assert.False(closed.inviteTocontest.gameObject.activeSelf);
@@ -147,6 +152,15 @@ public class TeamTests
         string other = Name("Storks");
         int o = NewTeam(NewUser(Name("Ibis")).token, other);
         Game.RegisterToHome();
+        // No server reached: the loading screen goes.
+        string url = Constants.URL_CREATE_TEAM;
+        try
+        {
+            Constants.URL_CREATE_TEAM = "http://127.0.0.1:1/";
+            Game.Do("click GameManager.OnShowTeams", "click BeginnerUI.ViewCreateTeam", "click TeamMethods.OnCreateTeam");
+            Game.Until(() => !Game.The<TeamMethods>().loadingScreen.activeSelf, 10, "the loading screen hidden");
+        }
+        finally { Constants.URL_CREATE_TEAM = url; }
         string name = Name("Cranes");
         int t = CreateTeam(name, true);
         WebApiServer.Team team = TeamNamed(name);
@@ -271,6 +285,17 @@ public class TeamTests
         Game.Until(() => TeamRows().Contains(tigers + "(ID:" + tb + ")"), 10, "the other teams");
         OtherTeamsViewItem row = Shown<OtherTeamsViewItem>().First(i => i.getTeamId() == tb);
         Assert.True(row.inviteTocontest.gameObject.activeSelf);
+        // A refused invitation says so.
+        string url = Constants.URL_INVITE_TEAM;
+        try
+        {
+            Constants.URL_INVITE_TEAM = url + "Unknown";
+            Game.Do("click OtherTeamsViewItem#" + (Shown<OtherTeamsViewItem>().FindIndex(i => i.getTeamId() == tc) + 1) + ".inviteToContest");
+            Game.Until(() => Game.The<LoadTeamsScrollViews>().popupInstance.activeSelf, 10, "the message");
+        }
+        finally { Constants.URL_INVITE_TEAM = url; }
+        Assert.Equal("The challenge could not be sent.", Game.The<LoadTeamsScrollViews>().messageInstance.text);
+        Game.Do("click LoadTeamsScrollViews.HidePopup");
         Game.Do("click OtherTeamsViewItem#" + (Shown<OtherTeamsViewItem>().IndexOf(row) + 1) + ".inviteToContest");
         Game.Until(() => Game.The<LoadTeamsScrollViews>().popupInstance.activeSelf, 10, "the message");
         Assert.Equal("The challange has been sent Successfully.", Game.The<LoadTeamsScrollViews>().messageInstance.text);
@@ -307,6 +332,14 @@ public class TeamTests
         Assert.False(owner.contestPlayButton.gameObject.activeSelf || owner.myTeamContestGameObject.activeSelf);
         Assert.True(owner.inviteMembersButton.gameObject.activeSelf && owner.NotificationsButton.enabled);
         Assert.True(Game.The<ContestReport>().gameObject.activeInHierarchy);
+
+        // An invitation rejected after that contest ended.
+        Post("Teams/InviteTeamToContest", ("token", c.token), ("teamid", ta), ("duration", "1 days"));
+        Game.Do("click TeamOwnerUI.NotificationsClick");
+        UntilRefreshed(() => Shown<TeamInvitationViewItem>().Count == 1, "the new invitation");
+        Game.Do(Select<TeamInvitationViewItem>(i => true), "click TeamMethods.OnRejectTeamContestInvitation", "wait 1");
+        Assert.Equal("Rejected", Game.Api.Contests.Last().team_constant_status);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -326,6 +359,7 @@ public class TeamTests
         Post("Teams/AcceptOrRejectTeamContestInvitation", ("token", q.token), ("team_constant_id", contest.team_constant_id), ("status", "Accepted"));
         Game.Do("click TeamMethods.loadContest");
         Game.Until(() => UserManager.instance.currentContest?.contest_data.team_constant_status == "Running", 10, "the contest");
+        Game.Until(() => Game.The<GameManager>().TeamsCanvas.activeSelf, 5, "the team screen back");
         Game.Do("click GameManager.OnShowTeams", "wait 0.1");
         Assert.Equal("Contest with " + foxes + " will end at", Game.The<TeamOwnerUI>().myTeamContest.text);
 
@@ -465,6 +499,7 @@ public class TeamTests
         Assert.Equal("ingameTXT", Shows(rival, Round(3, 8, "running")));
         Assert.Equal("winTXT", Shows(rival, Round(3, 8, "ended", 8)));
         Assert.Equal("loseTXT", Shows(rival, Round(8, 3, "ended", 3)));
+        Assert.Equal("ingameTXT", Shows(rival, Round(3, 8, "running"), Round(5, 6, "ended", 5)));
         // Once the player has played a round, no one else can be invited.
         Assert.Equal("", Shows(other, Round(3, 8, "ended", 3)));
     }
