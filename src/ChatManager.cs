@@ -81,6 +81,19 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         }
     }
 
+    // the client may outlive this object: its listeners go with it
+    void OnDestroy()
+    {
+        if (myWarpClient != null)
+        {
+            myWarpClient.RemoveConnectionRequestListener(this);
+            myWarpClient.RemoveChatRequestListener(this);
+            myWarpClient.RemoveLobbyRequestListener(this);
+            myWarpClient.RemoveNotificationListener(this);
+            myWarpClient.RemoveZoneRequestListener(this);
+        }
+    }
+
     public void AddTeamChatMessage(Message message) {
         chatScrollView2.addMessage(message,true);
     }
@@ -306,7 +319,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         {
             if (eventObj.getResult() == 1)
             {
-                myWarpClient.Connect(UserManager.instance.UserData.user_data.sebar_user_email);
+                // AUTH_ERROR: this user is connected elsewhere, and connecting again at once is refused again
             }
             else
             {
@@ -443,21 +456,21 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         {
             gameUIManager.ShowDeclineScreen(msg);
         }
-        else if (msg.message_type.Contains("Contest:" + UserManager.instance.Team_Info.team.team_id))
+        else if (msg.message_type.Equals("Contest:" + UserManager.instance.Team_Info.team.team_id))
         {
             if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 gameUIManager.ShowAcceptaneContestInvitation(msg);
             }
         }
-        else if (UserManager.instance.currentContest != null && msg.message_type.Contains("Leave:" + UserManager.instance.currentContest.contest_data.team_constant_id))
+        else if (UserManager.instance.currentContest != null && msg.message_type.Equals("Leave:" + UserManager.instance.currentContest.contest_data.team_constant_id))
         {
             if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
                 gameUIManager.ShowLeaveContest(msg);
             }
         }
-        else if (UserManager.instance.currentContest != null && msg.message_type.Contains("Update:" + UserManager.instance.currentContest.contest_data.team_constant_id))
+        else if (UserManager.instance.currentContest != null && msg.message_type.Equals("Update:" + UserManager.instance.currentContest.contest_data.team_constant_id))
         {
             if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
@@ -468,7 +481,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         {
             gameUIManager.ShowStartGameScreen(2);
         }
-        else if (msg.message_type.Contains("TeamMember:" + UserManager.instance.Team_Info.team.team_id))
+        else if (msg.message_type.Equals("TeamMember:" + UserManager.instance.Team_Info.team.team_id))
         {
             if (!msg.sender_user_id.Equals(UserManager.instance.UserData.user_data.sebar_user_id + ""))
             {
@@ -613,8 +626,6 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
         else
         {
             Debug.Log("ZoneRequestListener: onCreateRoomDone fail creation ");
-            myWarpClient.CreateRoom("MyPlayingRoom" + UserManager.instance.UserData.user_data.sebar_user_id, UserManager.instance.UserData.user_data.sebar_user_email,
-            int.Parse(maxusers), null);
         }
     }
 

@@ -25,9 +25,7 @@ public class ChatScrollView : MonoBehaviour {
             messages.Add(message); // Start shows it with the others
             return;
         }
-        var myitem = Instantiate(Chat_Prefab1);
-            if (count % 2 == 1)
-                myitem = Instantiate(Chat_Prefab2);
+        var myitem = Instantiate(count % 2 == 1 ? Chat_Prefab2 : Chat_Prefab1);
         
         
         myitem.SetActive(true);

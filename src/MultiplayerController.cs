@@ -76,6 +76,20 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         WarpClient.GetInstance().Disconnect();
     }
 
+    // the client may outlive this object: its listeners go with it
+    private void OnDestroy()
+    {
+        if (myWarpClient != null)
+        {
+            myWarpClient.RemoveConnectionRequestListener(this);
+            myWarpClient.RemoveChatRequestListener(this);
+            myWarpClient.RemoveLobbyRequestListener(this);
+            myWarpClient.RemoveNotificationListener(this);
+            myWarpClient.RemoveRoomRequestListener(this);
+            myWarpClient.RemoveZoneRequestListener(this);
+        }
+    }
+
     #region ConnectionRequestListener  //in order to Build A matching Connection
     /// <summary>
     ///// this function will call by sideserver after making a match Proccess 
@@ -130,7 +144,8 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
             }
 
         }
-        StartCoroutine(connectionFLow(eventObj));
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)//one loop: only the first connect answers SUCCESS
+            StartCoroutine(connectionFLow(eventObj));
     }
 
     //function for the client to disconnect from the appwarp server 
@@ -157,7 +172,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         }
         else
         {
-            myWarpClient.JoinRoom(UserManager.instance.room_id);
+            gameManager.MultiplayerLosserUI.SetActive(true);
         }
     }
     
@@ -208,7 +223,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
     //client handle subscribe to room with success or fail 
     //in result success the sub function will providde a information about the room and the user
     //then priode the game manger with revelant information based no the user for wahtever he is the owner for the game or not 
-    //in case onf error the client will be invited to subsribe again and again to the same room until for connection fails or success 
+    //in case of error the match cannot be had: the client shows the multiplayer loser screen, as for a failed connection
     public void onSubscribeRoomDone(RoomEvent eventObj)
     {
         if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
@@ -232,7 +247,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         else
         {
             Debug.Log("RoomRequestListener: onSubscribeRoomDone : " + eventObj.getResult());
-            myWarpClient.SubscribeRoom(UserManager.instance.room_id);
+            gameManager.MultiplayerLosserUI.SetActive(true);
         }
     }
 
@@ -509,7 +524,7 @@ public class MultiplayerController : MonoBehaviour, ConnectionRequestListener, Z
         else
         {
             Debug.Log("ZoneRequestListener: onCreateRoomDone fail creation ");
-            myWarpClient.CreateRoom("MyPlayingRoom" + new DateTime().Millisecond, UserManager.instance.UserData.user_data.sebar_user_email, int.Parse(maxusers), null);//create a new rooom 
+            myWarpClient.CreateRoom("MyPlayingRoom" + DateTime.Now.Millisecond, UserManager.instance.UserData.user_data.sebar_user_email, int.Parse(maxusers), null);//create a new rooom 
         }
     }
 

@@ -91,6 +91,7 @@ public class OnlineUserItem : MonoBehaviour
             {
                 Debug.Log("invite user: " + www.downloadHandler.text);
             }
+            www.Dispose();
         }
 
     }

@@ -108,6 +108,8 @@ public class OnlineUsersScrollView : MonoBehaviour
 
         UnityWebRequest www = UnityWebRequest.Post(Constants.URL_GET_USERS_BY_EMAIL, form);
         yield return www.Send();
+        // Reset as soon as the answer is in, before it is parsed, so the spinner always stops.
+        loading = false;
 
         if (www.isNetworkError)
         {
@@ -152,9 +154,7 @@ public class OnlineUsersScrollView : MonoBehaviour
                 }
             }
         }
-
-        // Runs on both success and failure so the spinner always stops.
-        loading = false;
+        www.Dispose();
     }
 
     private bool isTeamMemeber(OnlineUser member)

@@ -249,11 +249,14 @@ public class MatchTests
         GameManager gm = Game.The<GameManager>();
         string me = Me;
 
-        // Messages for another player whose id begins with this one's are not for this one.
+        // Messages for another player (or team) whose id begins with this one's are not for this one.
         Hear(chat, "Invite:" + me + "5:0");
         Hear(chat, "Decline:" + me + "5");
         Hear(chat, "Accept:" + me + "5");
-        Assert.False(gm.InvitationCanvas.activeSelf || gm.DeclinedCanvas.activeSelf || gm.StartGame.activeSelf);
+        UserManager.instance.Team_Info.team.team_id = 4;
+        Hear(chat, "Contest:45");
+        Hear(chat, "TeamMember:45");
+        Assert.False(gm.InvitationCanvas.activeSelf || gm.DeclinedCanvas.activeSelf || gm.StartGame.activeSelf || gm.AcceptContest.activeSelf || gm.memberJoin.activeSelf);
 
         Hear(chat, "Invite:" + me + ":0", sender: "75");
         Assert.True(gm.InvitationCanvas.activeSelf);
@@ -273,6 +276,8 @@ public class MatchTests
         Engine.Frame();
         Assert.Contains("userMessage \"Hi all\"", Game.Show("ChatScrollView"));
         Assert.DoesNotContain("Not yours", Game.Show("ChatScrollView"));
+        Hear(chat, "Team:Room" + me, "Hi again"); // each message one item, in the list
+        Assert.DoesNotContain(Engine.LiveObjects(), o => o.transform.parent == null && o.GetComponent<ChatItem>() != null);
 
         // A removal notice closes the team and chat screens of the removed member only.
         Game.Do("click GameManager.OnShowTeams", "click GameManager.ShowChatScreen");
@@ -342,6 +347,17 @@ public class MatchTests
         Hear(Rival, "Loser," + me);
         mc.onUserLeftRoom(null, Rival);
         Assert.False(g.LosserUI.activeSelf || g.WinnerUI.activeSelf);
+    }
+
+    [Fact]
+    public void AMatchWhoseRoomIsGoneEnds()
+    {
+        Game.RegisterToHome();
+        UserManager.instance.otherPlayer = new OnlineUser { sebar_user_id = 99999, sebar_user_name = "Rival", sebar_user_email = Rival };
+        UserManager.instance.room_id = "gone";
+        UserManager.instance.selectedPlayingMode = UserManager.PlayingLevel.Multiplayer;
+        Game.The<GameManager>().LoadGameScene();
+        Game.Until(() => Game.InScene("PlayScene") && Game.The<DGameManager>().MultiplayerLosserUI.activeSelf, 10, "the match ended");
     }
 
     [Fact]

@@ -59,6 +59,12 @@ namespace com.shephertz.app42.gaming.multiplayer.client
         public void AddNotificationListener(NotifyListener listener) => notifyListeners.Add(listener);
         public void AddZoneRequestListener(ZoneRequestListener listener) => zoneListeners.Add(listener);
         public void AddRoomRequestListener(RoomRequestListener listener) => roomListeners.Add(listener);
+        public void RemoveConnectionRequestListener(ConnectionRequestListener listener) => connectionListeners.Remove(listener);
+        public void RemoveChatRequestListener(ChatRequestListener listener) => chatListeners.Remove(listener);
+        public void RemoveLobbyRequestListener(LobbyRequestListener listener) => lobbyListeners.Remove(listener);
+        public void RemoveNotificationListener(NotifyListener listener) => notifyListeners.Remove(listener);
+        public void RemoveZoneRequestListener(ZoneRequestListener listener) => zoneListeners.Remove(listener);
+        public void RemoveRoomRequestListener(RoomRequestListener listener) => roomListeners.Remove(listener);
 
         public byte GetConnectionState() => state;
 
