@@ -9,6 +9,8 @@ using UnityEngine.UI;
 public class ArabicRunTime : MonoBehaviour
 {
     InputField input;
+    // What the user typed; the field shows it shaped.
+    string typed = "";
 
     // Use this for initialization
     void Start()
@@ -25,7 +27,12 @@ public class ArabicRunTime : MonoBehaviour
         // text.
         try
         {
-            var _text = ArabicFixer.Fix(input.text, false, false);
+            // Only what the field holds past the shaped form of the typed text is new, so the
+            // shown text is not shaped again, and assigning it (which calls this listener again)
+            // changes nothing.
+            var _shown = ArabicFixer.Fix(typed, false, false);
+            typed = input.text.StartsWith(_shown, System.StringComparison.Ordinal) ? typed + input.text.Substring(_shown.Length) : input.text;
+            var _text = ArabicFixer.Fix(typed, false, false);
             input.text = _text; 
         }
         catch (System.Exception)

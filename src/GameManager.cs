@@ -86,6 +86,10 @@ public class GameManager : MonoBehaviour {
 
     private Message invitationMessage;
 
+    // The countdown that drives the screen now, and the waiting and invitation ones, kept so that
+    // each is stopped alone: the screen's requests run on this object too.
+    private IEnumerator countdown, waitingCountdown, invitationCountdown;
+
     [Header("LEADERBOARD ATTRIBUTES")]
 
     public GameObject rankedPlayerPrefab;
@@ -261,6 +265,7 @@ public class GameManager : MonoBehaviour {
         {
             Debug.Log("SendTeamChat result " + www.downloadHandler.text);
         }
+        www.Dispose();
     }
 
     public void HideOnlinePlayersCanvas()
@@ -383,17 +388,17 @@ public class GameManager : MonoBehaviour {
             InviterName.text = message.sender_user_name + " invites you to play";
             InviterName.font = ThemeManager.instance.englishFont;
         }
-        // StopAllCoroutines ends any other countdown running on this object, so only one counter
+        // StopCountdown ends any other countdown running on this object, so only one counter
         // drives the screen at a time.
-        StopAllCoroutines();
-        StartCoroutine(decreaseInvitationCounter());
+        StopCountdown(countdown);
+        StartCoroutine(countdown = invitationCountdown = decreaseInvitationCounter());
         InvitationCanvas.SetActive(true);
     }
 
     public void ShowStartGameScreen(int c)
     {
-        StopAllCoroutines();
-        StartCoroutine(decreaseStartingCounter(c));
+        StopCountdown(countdown);
+        StartCoroutine(countdown = decreaseStartingCounter(c));
 
     }
 
@@ -474,7 +479,7 @@ public class GameManager : MonoBehaviour {
             declinedName.font = ThemeManager.instance.englishFont;
         }
 
-        StopCoroutine(decreaseWaitingCounter());
+        StopCountdown(waitingCountdown);
         waitingCanvas.SetActive(false);
         DeclinedCanvas.SetActive(true);
     }
@@ -495,9 +500,9 @@ public class GameManager : MonoBehaviour {
 
         waitingCanvas.SetActive(true);
 
-        StopAllCoroutines();
+        StopCountdown(countdown);
 
-        StartCoroutine(decreaseWaitingCounter());
+        StartCoroutine(countdown = waitingCountdown = decreaseWaitingCounter());
     }
 
     IEnumerator decreaseWaitingCounter()
@@ -539,7 +544,7 @@ public class GameManager : MonoBehaviour {
         UserManager.instance.currentRoom = null;
 
         chatManager.sendAcceptInvitation(invitationMessage);
-        StopCoroutine(decreaseInvitationCounter());
+        StopCountdown(invitationCountdown);
         InvitationCanvas.SetActive(false);
     }
 
@@ -571,7 +576,15 @@ public class GameManager : MonoBehaviour {
         // When a contest is set, contest data is refreshed after a further delay.
         if (PlayerPrefs.GetInt("contest") > 0)
         {
-            StartCoroutine(LoadContestDataCounter());
+            StartCoroutine(countdown = LoadContestDataCounter());
+        }
+    }
+
+    void StopCountdown(IEnumerator counter)
+    {
+        if (counter != null)
+        {
+            StopCoroutine(counter);
         }
     }
 
@@ -847,6 +860,23 @@ public class GameManager : MonoBehaviour {
             }
 
         }
+        www.Dispose();
+
+        // A failed request adds no page: the loading ends, the buttons come back and a page
+        // asked for by nextPage is given up, so the page shown before stays.
+        if (pages.Count < currentPage)
+        {
+            loading.SetActive(false);
+            previousBtn.enabled = true;
+            nextBtn.enabled = true;
+            if (currentPage > 1)
+            {
+                this.limitPerRequest -= limitPerPage;
+                pageNumber.text = (--currentPage).ToString();
+                previousBtn.interactable = currentPage > 1;
+                showChachedPage();
+            }
+        }
     }
 
     /// <summary>
@@ -904,6 +934,8 @@ public class GameManager : MonoBehaviour {
             p.y += (cont);
             cont += cont;
             item.transform.position = p;
+            // No page keeps these rows, so none is left behind.
+            Destroy(item);
         }
 
         // Pages are stored in fetch order, so page n always sits at index n - 1. hideCurrentPage
@@ -1216,6 +1248,7 @@ public class GameManager : MonoBehaviour {
             chatManager.LeaveChallenge(UserManager.instance.currentContest.contest_data.team_constant_id.ToString());
             UserManager.instance.loadTeam();
         }
+        www.Dispose();
     }
 
     public void CollectAchievmentRewardButton()
@@ -1261,5 +1294,6 @@ public class GameManager : MonoBehaviour {
                 Debug.Log("Error \n " + www.downloadHandler.text);
             }
         }
+        www.Dispose();
     }
 }

@@ -25,9 +25,10 @@ public class InputArabiScript : MonoBehaviour {
     public void textChanged()
     {
         InputField myInput = GetComponent<InputField>();
-        // Saved before shaping, so originalText holds what the user typed rather than the display
-        // form.
-        originalText = myInput.text;
+        // Only what the field holds past the shaped form of originalText was typed since, so
+        // originalText holds what the user typed rather than the display form.
+        string shown = ArabicFixer.Fix(originalText, false, false);
+        originalText = myInput.text.StartsWith(shown, System.StringComparison.Ordinal) ? originalText + myInput.text.Substring(shown.Length) : myInput.text;
         myInput.text=ArabicFixer.Fix(originalText, false, false);
     }
 }

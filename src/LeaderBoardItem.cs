@@ -13,9 +13,12 @@ public class LeaderBoardItem {
 		this.data = data;
 		List<string> userIDs = new List<string> ();
 		userIDs.Add (data.userID);
-		// user_name stays null until the callback runs; users[0] is the one requested ID.
+		// user_name stays null until the callback runs, and when it finds no user; users[0] is
+		// the one requested ID.
 		Social.LoadUsers (userIDs.ToArray(), users => {
-			user_name = users[0].userName;
+			if (users.Length > 0) {
+				user_name = users[0].userName;
+			}
 		});
 	}
 }

@@ -34,6 +34,11 @@ public class NewsItem : MonoBehaviour {
         tex = new Texture2D(100, 100);
         WWW www = new WWW(url);
         yield return www;
+        // A failed download (or a news item without an image) keeps the image the item has.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            yield break;
+        }
         www.LoadImageIntoTexture(tex);
         newsImage.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         newsImageAR.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));

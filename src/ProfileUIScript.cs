@@ -146,6 +146,7 @@ public class ProfileUIScript : MonoBehaviour
         {
             Debug.Log( www.downloadHandler.text);
         }
+        www.Dispose();
     }
 
 

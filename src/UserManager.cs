@@ -81,7 +81,7 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            Destroy(instance);
+            Destroy(instance.gameObject);
             instance = this;
             DontDestroyOnLoad(gameObject);
         }
@@ -359,6 +359,7 @@ public class UserManager : MonoBehaviour
             }
         }
 
+        www.Dispose();
     }
 
     private void CanvasUpdate()
@@ -451,6 +452,7 @@ public class UserManager : MonoBehaviour
             Debug.Log("user id " + UserData.user_data.sebar_user_id);
         }
 
+        www.Dispose();
     }
 
     #region FACEBOOK_LOGIN
@@ -544,6 +546,7 @@ public class UserManager : MonoBehaviour
             Debug.Log("user id " + UserData.user_data.sebar_user_id);
         }
 
+        www.Dispose();
     }
     #endregion
 
@@ -575,6 +578,7 @@ public class UserManager : MonoBehaviour
             Debug.Log("user logged in " + ((object)www.downloadHandler.text).ToString());
             Debug.Log("user id " + UserData.user_data.sebar_user_id);
         }
+        www.Dispose();
     }
     #endregion
     #region USER
@@ -616,6 +620,7 @@ public class UserManager : MonoBehaviour
                 StartCoroutine(loadNews());
             }
         }
+        www.Dispose();
     }
 
     #endregion
@@ -714,6 +719,7 @@ public class UserManager : MonoBehaviour
         processing = 0.9f;
         loadTeam();
      
+        www.Dispose();
     }
 
     public IEnumerator updateUserDeviceToken(string device_token)
@@ -732,6 +738,7 @@ public class UserManager : MonoBehaviour
         {
             Debug.Log("updateUserDeviceToken result " + ((object)www.downloadHandler.text).ToString());
         }
+        www.Dispose();
     }
 
     public IEnumerator sendUserInvitation(string user_id,string room_id)
@@ -751,6 +758,7 @@ public class UserManager : MonoBehaviour
         {
             Debug.Log("sendUserInvitation result " + ((object)www.downloadHandler.text).ToString());
         }
+        www.Dispose();
     }
 
 
@@ -810,8 +818,9 @@ public class UserManager : MonoBehaviour
                     teamContestInvitations = new TeamContestInvitation[0];
                 }
             }
-            processing = 1;
         }
+        processing = 1;
+        www.Dispose();
 
     }
 
@@ -865,8 +874,10 @@ public class UserManager : MonoBehaviour
                 }
 
             }
-            processing = 1;
+            www2.Dispose();
         }
+        processing = 1;
+        www.Dispose();
 
     }
 
@@ -980,6 +991,7 @@ public class UserManager : MonoBehaviour
             
         }
         loadingRegister.SetActive(false);
+        www.Dispose();
     }
 
 
@@ -1037,6 +1049,7 @@ public class UserManager : MonoBehaviour
 
         }
         loadingLogin.SetActive(false);
+        www.Dispose();
     }
 
 
@@ -1067,7 +1080,7 @@ public class UserManager : MonoBehaviour
         if (www.isNetworkError)
         {
             Debug.Log("Error www is " + www.error);
-            l_wrong_password.gameObject.SetActive(true);
+            f_wrong_email.gameObject.SetActive(true);
         }
         else
         {
@@ -1075,6 +1088,7 @@ public class UserManager : MonoBehaviour
             OpenLogin();
         }
         loadingForgot.SetActive(false);
+        www.Dispose();
     }
 
     private bool isValidLogin(){

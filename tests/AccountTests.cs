@@ -212,6 +212,11 @@ public class AccountTests
         string token = Token;
         ComeBack(3, token);
         Assert.Equal(email, Um.UserData.user_data.sebar_user_email);
+        // A network error while loading the team invitations still reaches Home.
+        string invitations = Constants.URL_GET_INVITATIONS_LIST;
+        Constants.URL_GET_INVITATIONS_LIST = "http://127.0.0.1:1/";
+        try { ComeBack(3, token); }
+        finally { Constants.URL_GET_INVITATIONS_LIST = invitations; }
 
         // Checked every 30 s: still valid, then rejected once the server gave out another token.
         Engine.Skip(31);
@@ -277,12 +282,18 @@ public class AccountTests
         // ArabicRunTime reshapes its field on each change (and keeps what it shows).
         Game.Do("type ArabicRunTime.input بلا");
         Assert.Equal("\uFEFC\uFE91", Game.The<ArabicRunTime>().GetComponent<InputField>().text);
+        // Typing on after the shaped text shapes what was typed, not the shown text again.
+        Game.Do("type ArabicRunTime.input \uFEFC\uFE91ب");
+        Assert.Equal(ArabicFixer.Fix("بلاب", false, false), Game.The<ArabicRunTime>().GetComponent<InputField>().text);
 
         // InputArabiScript shows the typed text shaped and keeps it as typed for the server.
         Game.Start();
         Game.Do("click UserManager.setArabic", "click UserManager.OpenRegister", "type UserManager.rname سلام");
         Assert.Equal("\uFEE1\uFEFC\uFEB3", Um.rname.text);
         Assert.Equal("سلام", Um.rname.GetComponent<InputArabiScript>().originalText);
+        Game.Do("type UserManager.rname \uFEE1\uFEFC\uFEB3 ب");
+        Assert.Equal("سلام ب", Um.rname.GetComponent<InputArabiScript>().originalText);
+        Assert.Equal(ArabicFixer.Fix("سلام ب", false, false), Um.rname.text);
     }
 
     [Fact]

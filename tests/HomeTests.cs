@@ -141,6 +141,15 @@ public class HomeTests
         ShowsPage(1, 50);
         Assert.Equal(top[0].sebar_user_name, Cell(Rows()[0], "Name"));
         Assert.Equal(top[0].sebar_user_ex_points + " xp", Cell(Rows()[0], "Coins"));
+
+        // A failed request for the next page leaves page 1 shown, no longer loading.
+        string url = Constants.TOP_PLAYERS;
+        Constants.TOP_PLAYERS = url + "x";
+        try { Game.Do("click GameManager.nextPage", "wait 1"); }
+        finally { Constants.TOP_PLAYERS = url; }
+        Assert.False(Gm.loading.activeSelf);
+        Assert.True(Gm.nextBtn.enabled && !Gm.previousBtn.interactable);
+        ShowsPage(1, 50);
         for (int page = 2; page <= last; page++)
         {
             Assert.True(Gm.nextBtn.interactable);
@@ -432,6 +441,24 @@ public class HomeTests
         Assert.Equal((0f, 0), sent[1]);
         Assert.Equal((0f, 0), sent[2]);
         Assert.Equal((25f, 5), sent[3]);
+
+        UserData me = Me; // a failed answer keeps the player's data, against the computer or a player
+        string computer = Constants.URL_PLAY_COMPUTER, person = Constants.URL_PLAY_MULTIPLAYING;
+        Constants.URL_PLAY_COMPUTER = computer + "x";
+        Constants.URL_PLAY_MULTIPLAYING = person + "x";
+        try
+        {
+            UserManager.instance.StartCoroutine(DataUtil.playWithComputer(true, 1));
+            UserManager.instance.StartCoroutine(DataUtil.playWithPlayer(true, 1));
+            Game.Do("wait 1");
+        }
+        finally
+        {
+            Constants.URL_PLAY_COMPUTER = computer;
+            Constants.URL_PLAY_MULTIPLAYING = person;
+        }
+        Assert.Same(me, Me);
+        Assert.Equal(500, Me.sebar_user_coins);
 
         Me.achievements[2].completed = 1; // a finished achievement is not sent again
         PlayedComputer(true, 1);

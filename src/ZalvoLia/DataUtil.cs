@@ -65,8 +65,11 @@ namespace ZalvoLia
 				} else {
 				Debug.Log ("playWithComputer "+www.downloadHandler.text);
 					Reply reply = JsonUtility.FromJson<Reply> (www.downloadHandler.text.ToString ());
-					UserManager.instance.UserData.user_data=reply.user_data;
+					if (!reply.status.Equals ("1")) {
+						UserManager.instance.UserData.user_data=reply.user_data;
+					}
 				}
+				www.Dispose ();
 			}
 		}
 
@@ -88,8 +91,12 @@ namespace ZalvoLia
 					Debug.Log ("Error www is " + www.downloadHandler.text.ToString());
 				} else {
 					Debug.Log ("playWithPlayer "+www.downloadHandler.text.ToString());
-					UserManager.instance.UserData = JsonUtility.FromJson<Reply> (www.downloadHandler.text.ToString ());
+					Reply reply = JsonUtility.FromJson<Reply> (www.downloadHandler.text.ToString ());
+					if (!reply.status.Equals ("1")) {
+						UserManager.instance.UserData = reply;
+					}
 				}
+				www.Dispose ();
 			}
 		}
 
@@ -107,6 +114,7 @@ namespace ZalvoLia
 					UserManager.instance.onlineUsers=reply.users;
 				}
 			}
+			www.Dispose ();
 		}
 
 		public static void AddScore (long score)
