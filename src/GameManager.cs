@@ -199,6 +199,7 @@ public class GameManager : MonoBehaviour {
         PlayerPrefs.SetString(Constants.PLAYER_TOKEN, null);
         PlayerPrefs.SetInt("p_lifes", 5);
         PlayerPrefs.Save();
+        ChatScrollView.messages.Clear(); // the next user does not see this one's team chat
         Destroy(UserManager.instance.gameObject);
         UserManager.instance = null;
         SceneManager.LoadScene("LoginSceneiOS");

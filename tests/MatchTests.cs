@@ -230,6 +230,8 @@ public class MatchTests
         string screen = Screen(other, 0.2);
         Assert.Single(Regex.Matches(screen, "userName \"" + a + "\"\n *userMessage \"Hello team\""));
         Assert.Contains("numberOfMessages \"0\"", screen);
+        Game.Do("click GameManager.goToLoginScreen", "wait 0.2"); // the next user on this device sees none of it
+        Assert.Empty(ChatScrollView.messages);
     }
 
     // ---- the rules ----
