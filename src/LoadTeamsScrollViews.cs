@@ -25,7 +25,6 @@ public class LoadTeamsScrollViews : MonoBehaviour {
     public TeamMembers Members;
     public GameObject popupInstance;
     public Text messageInstance;
-    UnityWebRequest www;
 
     void Awake()
     {
@@ -36,7 +35,6 @@ public class LoadTeamsScrollViews : MonoBehaviour {
     public void Start()
     {
         allTeams = new AllTeams();
-        www = new UnityWebRequest();
         ResetOtherTeams();
         ResetMembers();
         
