@@ -35,7 +35,7 @@ public class UserData
 
 		// -1 marks a profile that has no server-side id.
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_ID)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_ID, (int)-1);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_ID, -1);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_NAME)) {
@@ -63,43 +63,43 @@ public class UserData
 		// PlayerPrefs only stores 32-bit ints, so coins, points and rank are kept as int even
 		// though the fields are long.
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_COINS)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_COINS, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_COINS, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_EX_POINTS)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_EX_POINTS, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_EX_POINTS, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_LANGUAGE)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_LANGUAGE, (int)1);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_LANGUAGE, 1);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_RANK)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_RANK, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_RANK, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_RANK_MAX)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_RANK_MAX, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_RANK_MAX, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_TEAM)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_TEAM, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_TEAM, 0);
 		}
        
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER1)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER1, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER1, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER2)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER2, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER2, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER3)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER3, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER3, 0);
 		}
 
 		if (!UnityEngine.PlayerPrefs.HasKey (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER4)) {
-			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER4, (int)0);
+			UnityEngine.PlayerPrefs.SetInt (ZalvoLia.Constants.PLAYER_USER_SUPERPOWER4, 0);
 		}
 
 
