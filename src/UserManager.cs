@@ -337,12 +337,12 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            ErrorMessage error = JsonUtility.FromJson<ErrorMessage>(((object)www.downloadHandler.text).ToString());
+            ErrorMessage error = JsonUtility.FromJson<ErrorMessage>(www.downloadHandler.text.ToString());
             if (error.status == 1)
             {
                 Debug.Log("token rejected");
                 Debug.Log("Error invlaid token: " + error.Error);
-                Debug.Log("invalid token response " + ((object)www.downloadHandler.text).ToString());
+                Debug.Log("invalid token response " + www.downloadHandler.text.ToString());
                 checkOnToken = false;
                 PlayerPrefs.SetInt(Constants.PLAYER_LOGIN_TYPE, -1);
                 PlayerPrefs.Save();
@@ -441,14 +441,14 @@ public class UserManager : MonoBehaviour
         else
         {
             loading = true;
-            Debug.Log("www.downloadHandler.text.ToString() " + ((object)www.downloadHandler.text).ToString());
-            UserData = JsonUtility.FromJson<Reply>(((object)www.downloadHandler.text).ToString());
+            Debug.Log("www.downloadHandler.text.ToString() " + www.downloadHandler.text.ToString());
+            UserData = JsonUtility.FromJson<Reply>(www.downloadHandler.text.ToString());
             PlayerPrefs.SetString(Constants.PLAYER_TOKEN, UserData.token);
             PlayerPrefs.Save();
             checkOnToken = true;
             processing = 0.2f;
             StartCoroutine(loadNews());
-            Debug.Log("user logged in " + ((object)www.downloadHandler.text).ToString());
+            Debug.Log("user logged in " + www.downloadHandler.text.ToString());
             Debug.Log("user id " + UserData.user_data.sebar_user_id);
         }
 
@@ -535,14 +535,14 @@ public class UserManager : MonoBehaviour
         else
         {
             loading = true;
-            Debug.Log("www.downloadHandler.text.ToString() " + ((object)www.downloadHandler.text).ToString());
-            UserData = JsonUtility.FromJson<Reply>(((object)www.downloadHandler.text).ToString());
+            Debug.Log("www.downloadHandler.text.ToString() " + www.downloadHandler.text.ToString());
+            UserData = JsonUtility.FromJson<Reply>(www.downloadHandler.text.ToString());
             PlayerPrefs.SetString(Constants.PLAYER_TOKEN, UserData.token);
             PlayerPrefs.Save();
             checkOnToken = true;
             processing = 0.2f;
             loadPublicLeaderBoards();
-            Debug.Log("user logged in " + ((object)www.downloadHandler.text).ToString());
+            Debug.Log("user logged in " + www.downloadHandler.text.ToString());
             Debug.Log("user id " + UserData.user_data.sebar_user_id);
         }
 
@@ -569,13 +569,13 @@ public class UserManager : MonoBehaviour
         else
         {
             loading = true;
-            UserData = JsonUtility.FromJson<Reply>(((object)www.downloadHandler.text).ToString());
+            UserData = JsonUtility.FromJson<Reply>(www.downloadHandler.text.ToString());
             PlayerPrefs.SetString(Constants.PLAYER_TOKEN, UserData.token);
             PlayerPrefs.Save();
             checkOnToken = true;
             processing = 0.2f;
             StartCoroutine(loadNews());
-            Debug.Log("user logged in " + ((object)www.downloadHandler.text).ToString());
+            Debug.Log("user logged in " + www.downloadHandler.text.ToString());
             Debug.Log("user id " + UserData.user_data.sebar_user_id);
         }
         www.Dispose();
@@ -600,7 +600,7 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            UserData = JsonUtility.FromJson<Reply>(((object)www.downloadHandler.text).ToString());
+            UserData = JsonUtility.FromJson<Reply>(www.downloadHandler.text.ToString());
             Debug.Log("UserLoginWithToken: User data received");
             if (UserData.status.Equals("1"))
             {
@@ -711,9 +711,9 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            news = JsonUtility.FromJson<NewsResponse>(((object)www.downloadHandler.text).ToString());
+            news = JsonUtility.FromJson<NewsResponse>(www.downloadHandler.text.ToString());
             processing = 0.8f;
-            Debug.Log("news: " + ((object)www.downloadHandler.text).ToString());
+            Debug.Log("news: " + www.downloadHandler.text.ToString());
         }
         instance.lastInvitation = null;
         processing = 0.9f;
@@ -736,7 +736,7 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("updateUserDeviceToken result " + ((object)www.downloadHandler.text).ToString());
+            Debug.Log("updateUserDeviceToken result " + www.downloadHandler.text.ToString());
         }
         www.Dispose();
     }
@@ -756,7 +756,7 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("sendUserInvitation result " + ((object)www.downloadHandler.text).ToString());
+            Debug.Log("sendUserInvitation result " + www.downloadHandler.text.ToString());
         }
         www.Dispose();
     }
@@ -796,7 +796,7 @@ public class UserManager : MonoBehaviour
         {
             if (instance.UserData.user_data.user_team == 0)
             {
-                TeamInvitationsRespons responce = JsonUtility.FromJson<TeamInvitationsRespons>(((object)www.downloadHandler.text).ToString());
+                TeamInvitationsRespons responce = JsonUtility.FromJson<TeamInvitationsRespons>(www.downloadHandler.text.ToString());
                 if (responce.status == 0)
                 {
                     noTeamInvitations = responce.ListOfInvitation;
@@ -808,7 +808,7 @@ public class UserManager : MonoBehaviour
             }
             else
             {
-                TeamInvitationsRespons2 responce = JsonUtility.FromJson<TeamInvitationsRespons2>(((object)www.downloadHandler.text).ToString());
+                TeamInvitationsRespons2 responce = JsonUtility.FromJson<TeamInvitationsRespons2>(www.downloadHandler.text.ToString());
                 if (responce.status == 0)
                 {
                     teamContestInvitations = responce.ListOfInvitation;
@@ -839,8 +839,8 @@ public class UserManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("loaded team " + ((object)www.downloadHandler.text).ToString());
-            instance.Team_Info = JsonUtility.FromJson<UserTeam>(((object)www.downloadHandler.text).ToString());
+            Debug.Log("loaded team " + www.downloadHandler.text.ToString());
+            instance.Team_Info = JsonUtility.FromJson<UserTeam>(www.downloadHandler.text.ToString());
 
             WWWForm form2 = new WWWForm();
             form2.AddField("token", PlayerPrefs.GetString(Constants.PLAYER_TOKEN));
@@ -853,8 +853,8 @@ public class UserManager : MonoBehaviour
             }
             else
             {
-                Debug.Log("response team " + ((object)www2.downloadHandler.text).ToString());
-                ContestResponse responce = JsonUtility.FromJson<ContestResponse>(((object)www2.downloadHandler.text).ToString());
+                Debug.Log("response team " + www2.downloadHandler.text.ToString());
+                ContestResponse responce = JsonUtility.FromJson<ContestResponse>(www2.downloadHandler.text.ToString());
                 if (responce.status != 1)
                 {
                     if (responce.contest_data!=null)
@@ -965,7 +965,7 @@ public class UserManager : MonoBehaviour
         else
         {            
             Debug.Log("user status "+UserData.status);
-            UserData = JsonUtility.FromJson<Reply>(((object)www.downloadHandler.text).ToString());
+            UserData = JsonUtility.FromJson<Reply>(www.downloadHandler.text.ToString());
             Debug.Log("user status " + UserData.status);
             if (UserData.status.Length>1)
             {
@@ -985,7 +985,7 @@ public class UserManager : MonoBehaviour
                 checkOnToken = true;
                 processing = 0.2f;
                 StartCoroutine(loadNews());
-                Debug.Log("user logged in " + ((object)www.downloadHandler.text).ToString());
+                Debug.Log("user logged in " + www.downloadHandler.text.ToString());
                 Debug.Log("user id " + UserData.user_data.sebar_user_id);
             }
             
@@ -1024,7 +1024,7 @@ public class UserManager : MonoBehaviour
         else
         {
             Debug.Log("user status " + UserData.status);
-            UserData = JsonUtility.FromJson<Reply>(((object)www.downloadHandler.text).ToString());
+            UserData = JsonUtility.FromJson<Reply>(www.downloadHandler.text.ToString());
             Debug.Log("user status " + UserData.status);
             if (UserData.status.Equals("1"))
             {
@@ -1043,7 +1043,7 @@ public class UserManager : MonoBehaviour
                 checkOnToken = true;
                 processing = 0.2f;
                 StartCoroutine(loadNews());
-                Debug.Log("user logged in " + ((object)www.downloadHandler.text).ToString());
+                Debug.Log("user logged in " + www.downloadHandler.text.ToString());
                 Debug.Log("user id " + UserData.user_data.sebar_user_id);
             }
 
