@@ -780,12 +780,12 @@ public class UserManager : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("token", PlayerPrefs.GetString(Constants.PLAYER_TOKEN));
-        string url1 = Constants.URL_LIST_CONTEST_INVITATIONS;
+        string url = Constants.URL_LIST_CONTEST_INVITATIONS;
         if (instance.UserData.user_data.user_team == 0)
         {
-            url1 = Constants.URL_GET_INVITATIONS_LIST;
+            url = Constants.URL_GET_INVITATIONS_LIST;
         }
-        UnityWebRequest www = UnityWebRequest.Post(url1, form);
+        UnityWebRequest www = UnityWebRequest.Post(url, form);
         yield return www.Send();
 
         if (www.isNetworkError)
