@@ -382,7 +382,7 @@ public class UserManager : MonoBehaviour
         {
             Debug.Log("Local user's email is " + ((PlayGamesLocalUser)Social.localUser).Email);
             string email = ((PlayGamesLocalUser)Social.localUser).Email;
-            StartCoroutine(UserLoginWithEmail(email));
+            StartCoroutine(UserLoginWithGoogleEmail(email));
         }
         else
             Debug.Log("not authenticated");
@@ -514,7 +514,7 @@ public class UserManager : MonoBehaviour
     #endregion
 
     #region GOOGLE_LOGIN
-    IEnumerator UserLoginWithEmail(string email)
+    IEnumerator UserLoginWithGoogleEmail(string email)
     {
         WWWForm form = new WWWForm();
         form.AddField("username", Social.localUser.userName);
