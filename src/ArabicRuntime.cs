@@ -30,10 +30,9 @@ public class ArabicRunTime : MonoBehaviour
             // Only what the field holds past the shaped form of the typed text is new, so the
             // shown text is not shaped again, and assigning it (which calls this listener again)
             // changes nothing.
-            var _shown = ArabicFixer.Fix(typed, false, false);
-            typed = input.text.StartsWith(_shown, System.StringComparison.Ordinal) ? typed + input.text.Substring(_shown.Length) : input.text;
-            var _text = ArabicFixer.Fix(typed, false, false);
-            input.text = _text; 
+            var shown = ArabicFixer.Fix(typed, false, false);
+            typed = input.text.StartsWith(shown, System.StringComparison.Ordinal) ? typed + input.text.Substring(shown.Length) : input.text;
+            input.text = ArabicFixer.Fix(typed, false, false);
         }
         catch (System.Exception)
         {
