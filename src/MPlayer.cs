@@ -84,25 +84,4 @@ public class MPlayer : NetworkBehaviour {
         stones[12 - numberOfStones].SetActive(false);
         numberOfStones--;
     }
-
-    #region UNET
-
-    private void UNetVersion()
-    {
-
-    }
-
-    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
-    {
-        bool dirty = false;
-
-        return dirty;
-    }
-
-    public override void OnDeserialize(NetworkReader reader, bool initialState)
-    {
-
-    }
-
-    #endregion
 }

@@ -74,26 +74,4 @@ public class MPoint : NetworkBehaviour {
             manager.notifyMPointTouched(this);
         }
     }
-
-    #region UNET
-
-    private void UNetVersion()
-    {
-
-    }
-
-    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
-    {
-        bool dirty = false;
-
-        return dirty;
-    }
-
-    public override void OnDeserialize(NetworkReader reader, bool initialState)
-    {
-
-
-    }
-
-    #endregion
 }
