@@ -357,11 +357,11 @@ public class MGameManager : MonoBehaviour {
 
         if (turn == 1)
         {
-            return point.occupiedWith == 2 && !point.freez ? true : false;
+            return point.occupiedWith == 2 && !point.freez;
         }
         else
         {
-            return point.occupiedWith == 1 && !point.freez ? true : false;
+            return point.occupiedWith == 1 && !point.freez;
         }
     }
 
@@ -428,12 +428,12 @@ public class MGameManager : MonoBehaviour {
     public void showMovableStonesOfStone(MPoint stone)
     {
         resetGlow();
-        List<MPoint> temp = getMovablePointsOfStone(stone);
-        for (int i = 0; i < temp.Count; ++i)
+        List<MPoint> movablePointsOfStone = getMovablePointsOfStone(stone);
+        for (int i = 0; i < movablePointsOfStone.Count; ++i)
         {
-            if (canMoveStoneToPoint(stone, temp[i]))
+            if (canMoveStoneToPoint(stone, movablePointsOfStone[i]))
             {
-                temp[i].myPlace.showGlow();
+                movablePointsOfStone[i].myPlace.showGlow();
             }
         }
     }
@@ -448,10 +448,10 @@ public class MGameManager : MonoBehaviour {
         {
             if (stone.occupiedWith == turn)
             {
-                List<MPoint> temp = getMovablePointsOfStone(stone);
-                for (int i = 0; i < temp.Count; ++i)
+                List<MPoint> movablePointsOfStone = getMovablePointsOfStone(stone);
+                for (int i = 0; i < movablePointsOfStone.Count; ++i)
                 {
-                    if (canMoveStoneToPoint(stone, temp[i]))
+                    if (canMoveStoneToPoint(stone, movablePointsOfStone[i]))
                     {
                         return true;
                     }
@@ -474,11 +474,11 @@ public class MGameManager : MonoBehaviour {
     {
         List<MPoint> lis = new List<MPoint>();
 
-        int temp1 = stone.myPlace.col + 1 == 8 ? 0 : stone.myPlace.col + 1;
-        lis.Add(boardPoints[stone.myPlace.row, temp1]);
+        int nextCol = stone.myPlace.col + 1 == 8 ? 0 : stone.myPlace.col + 1;
+        lis.Add(boardPoints[stone.myPlace.row, nextCol]);
 
-        int temp2 = stone.myPlace.col - 1 == -1 ? 7 : stone.myPlace.col - 1;
-        lis.Add(boardPoints[stone.myPlace.row, temp2]);
+        int previousCol = stone.myPlace.col - 1 == -1 ? 7 : stone.myPlace.col - 1;
+        lis.Add(boardPoints[stone.myPlace.row, previousCol]);
 
         if (stone.myPlace.row > 0)
         {
