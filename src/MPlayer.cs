@@ -39,20 +39,20 @@ public class MPlayer : NetworkBehaviour {
         {
             manager.player2 = this;
             manager.player2.playingState = MPlayingStates.idle;
-            GameObject temp = GameObject.FindWithTag("Player2Line");
-            GameObject temp2 = GameObject.FindWithTag("Player2Stones");
-            manager.player2.playerLines = temp.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
-            manager.player2.playerGainedStones = temp2.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
+            GameObject linesObject = GameObject.FindWithTag("Player2Line");
+            GameObject stonesObject = GameObject.FindWithTag("Player2Stones");
+            manager.player2.playerLines = linesObject.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
+            manager.player2.playerGainedStones = stonesObject.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
             manager.player2.stones = manager.otherPlayerStones;
         }
         else
         {
             manager.player1 = this;
             manager.player1.playingState = MPlayingStates.addStone;
-            GameObject temp = GameObject.FindWithTag("Player1Line");
-            GameObject temp2 = GameObject.FindWithTag("Player1Stones");
-            manager.player1.playerLines = temp.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
-            manager.player1.playerGainedStones = temp2.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
+            GameObject linesObject = GameObject.FindWithTag("Player1Line");
+            GameObject stonesObject = GameObject.FindWithTag("Player1Stones");
+            manager.player1.playerLines = linesObject.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
+            manager.player1.playerGainedStones = stonesObject.GetComponent(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text;
             manager.player1.stones = manager.stones;
         }
 	}
