@@ -267,28 +267,23 @@ public class DGameManager : MonoBehaviour
         if (playingAction == DPlayer.DPlayingStates.addStone)
         {
 
-            DPoint movePoint = boardPoints[fromPointRow, fromPointColumn];
-            addStone(movePoint);
+            addStone(boardPoints[fromPointRow, fromPointColumn]);
         }
 
         else if (playingAction == DPlayer.DPlayingStates.removeStone)
         {
-            DPoint removePoint = boardPoints[fromPointRow, fromPointColumn];
-            removeStone(removePoint);
+            removeStone(boardPoints[fromPointRow, fromPointColumn]);
 
         }
         else if (playingAction == DPlayer.DPlayingStates.changeColor)
         {
-            DPoint changePoint = boardPoints[fromPointRow, fromPointColumn];
-            changeStoneColor(changePoint);
+            changeStoneColor(boardPoints[fromPointRow, fromPointColumn]);
 
         }
         else if (playingAction == DPlayer.DPlayingStates.moveStone)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToMove = seletedPoint;
-            DPoint moveToPoint = boardPoints[toPointRow, toPointColumn];
-            selectedMovePoint = moveToPoint;
+            selectedPointToMove = boardPoints[fromPointRow, fromPointColumn];
+            selectedMovePoint = boardPoints[toPointRow, toPointColumn];
             // Rebuilds the glow first because moveStone clears the glow before it places the
             // stone.
             showMovableStonesOfStone(selectedPointToMove);
@@ -297,21 +292,17 @@ public class DGameManager : MonoBehaviour
         }
         else if (playingAction == DPlayer.DPlayingStates.selectStone)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToMove = seletedPoint;
+            selectedPointToMove = boardPoints[fromPointRow, fromPointColumn];
             showMovableStonesOfStone(selectedPointToMove);
         }
         else if (playingAction == DPlayer.DPlayingStates.selectStoneToShuffle)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToShuffle = seletedPoint;
+            selectedPointToShuffle = boardPoints[fromPointRow, fromPointColumn];
             showShufflableStonesOfStone(selectedPointToShuffle);
         }else if (playingAction == DPlayer.DPlayingStates.shuffleStones)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToShuffle = seletedPoint;
-            DPoint moveToPoint = boardPoints[toPointRow, toPointColumn];
-            selectedShufflePoint = moveToPoint;
+            selectedPointToShuffle = boardPoints[fromPointRow, fromPointColumn];
+            selectedShufflePoint = boardPoints[toPointRow, toPointColumn];
             showShufflableStonesOfStone(selectedPointToShuffle);
             doShuffleActionToPoint();
 
