@@ -317,23 +317,23 @@ public class DGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts ice on random columns of row i, between 1 and max-1 times, since Random.Range excludes
+    /// Puts ice on random columns of a row, between 1 and max-1 times, since Random.Range excludes
     /// its upper bound. For example, max 3 gives 1 or 2 picks. A column may be picked twice, and
     /// then the later value stands. With random set, the ice value is 1 or 2; otherwise it is
     /// always 2.
     /// </summary>
-    private void fillRandomIce(int max, int i, bool random)
+    private void fillRandomIce(int max, int row, bool random)
     {
         for (int j = Random.Range(1, max); j > 0; j--)
         {
-            int r = Random.Range(0, 8);
+            int col = Random.Range(0, 8);
             if (random)
             {
-                boardPoints[i, r].setHf(Random.Range(1, 3));
+                boardPoints[row, col].setHf(Random.Range(1, 3));
             }
             else
             {
-                boardPoints[i, r].setHf(2);
+                boardPoints[row, col].setHf(2);
             }
         }
     }
@@ -469,8 +469,8 @@ public class DGameManager : MonoBehaviour
         else
         {
             winState = WinState.lose;
-            int lifesWinner = PlayerPrefs.GetInt("p_lifes");
-            PlayerPrefs.SetInt("p_lifes", (lifesWinner - 1));
+            int lifes = PlayerPrefs.GetInt("p_lifes");
+            PlayerPrefs.SetInt("p_lifes", (lifes - 1));
             PlayerPrefs.Save();
         }
         
@@ -583,8 +583,8 @@ public class DGameManager : MonoBehaviour
         {
             multiplayerController.myWarpClient.Disconnect();
         }
-        int lifesWinner = PlayerPrefs.GetInt("p_lifes");
-        PlayerPrefs.SetInt("p_lifes", (lifesWinner - 1));
+        int lifes = PlayerPrefs.GetInt("p_lifes");
+        PlayerPrefs.SetInt("p_lifes", (lifes - 1));
         PlayerPrefs.Save();
         if (UserManager.instance.UserData.user_data.sebar_user_id == -1)
             SceneManager.LoadScene("HomeNoLogin");
@@ -739,8 +739,8 @@ public class DGameManager : MonoBehaviour
     private void doComputerSelectMoveAction()
     {
         List<DPoint> availableMovableStones = getMovableStones();
-        int avsRnd = Random.Range(0, availableMovableStones.Count);
-        selectedPointToMove = availableMovableStones[avsRnd];
+        int rnd = Random.Range(0, availableMovableStones.Count);
+        selectedPointToMove = availableMovableStones[rnd];
         showMovableStonesOfStone(selectedPointToMove);
         Invoke("doComputerMoveAction", 0.8f);
 
@@ -760,8 +760,8 @@ public class DGameManager : MonoBehaviour
     private void doComputerMoveAction()
     {
         List<DPoint> availableMovablePoints = getAvailableMovablePointsOfStone(selectedPointToMove);
-        int pdRnd = Random.Range(0, availableMovablePoints.Count);
-        moveStone(availableMovablePoints[pdRnd]);
+        int rnd = Random.Range(0, availableMovablePoints.Count);
+        moveStone(availableMovablePoints[rnd]);
     }
 
     private void doComputerRemovAction()
@@ -1140,11 +1140,11 @@ public class DGameManager : MonoBehaviour
     /// </summary>
     public List<DPoint> getEmptyStonesOfHF(int hf)
     {
-        List<DPoint> emptyStonesHF0 = new List<DPoint>();
-        emptyStonesHF0.AddRange(findEmptyStonesInList(boardRow1, hf));
-        emptyStonesHF0.AddRange(findEmptyStonesInList(boardRow2, hf));
-        emptyStonesHF0.AddRange(findEmptyStonesInList(boardRow3, hf));
-        return emptyStonesHF0;
+        List<DPoint> emptyStones = new List<DPoint>();
+        emptyStones.AddRange(findEmptyStonesInList(boardRow1, hf));
+        emptyStones.AddRange(findEmptyStonesInList(boardRow2, hf));
+        emptyStones.AddRange(findEmptyStonesInList(boardRow3, hf));
+        return emptyStones;
     }
 
     public List<DPoint> findEmptyStonesInList(DPoint[] list, int hf)
