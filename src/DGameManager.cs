@@ -173,8 +173,8 @@ public class DGameManager : MonoBehaviour
         }
         else
         {
-            contestRound = JsonUtility.FromJson<Round>(www.downloadHandler.text.ToString());
-            Debug.Log("SendTeamChat result " + www.downloadHandler.text.ToString());
+            contestRound = JsonUtility.FromJson<Round>(www.downloadHandler.text);
+            Debug.Log("SendTeamChat result " + www.downloadHandler.text);
             // The request is repeated only once; a second non-positive result is kept as is.
             if(contestRound.roundid <= 0)
             {
@@ -192,7 +192,7 @@ public class DGameManager : MonoBehaviour
                 }
                 else
                 {
-                    contestRound = JsonUtility.FromJson<Round>(www2.downloadHandler.text.ToString());
+                    contestRound = JsonUtility.FromJson<Round>(www2.downloadHandler.text);
                     Debug.Log("get Round " + contestRound.roundid);
                 }
                 www2.Dispose();
@@ -450,7 +450,7 @@ public class DGameManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("SendTeamChat result " + www.downloadHandler.text.ToString());
+            Debug.Log("SendTeamChat result " + www.downloadHandler.text);
         }
         www.Dispose();
     }
