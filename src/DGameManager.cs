@@ -1507,10 +1507,8 @@ public class DGameManager : MonoBehaviour
 
     public bool canShuffleStoneToPoint(DPoint stone, DPoint otherPoint)
     {
-        bool free = true;
-        // A shuffle target must hold an opponent stone that is not frozen; "freez == !free" reads
-        // as freez == false.
-        return otherPoint.getOccupiedWith() != 0 && otherPoint.getOccupiedWith() != turn && otherPoint.freez ==! free;
+        // A shuffle target must hold an opponent stone that is not frozen.
+        return otherPoint.getOccupiedWith() != 0 && otherPoint.getOccupiedWith() != turn && !otherPoint.freez;
     }
 
     public bool canMoveStoneToPoint(DPoint stone, DPoint otherPoint)
