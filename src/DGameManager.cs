@@ -857,7 +857,7 @@ public class DGameManager : MonoBehaviour
                         // Chat message layout is "action,fromRow,fromCol,toRow,toCol". The action
                         // codes used here are 2 add, 3 remove, 4 move, 5 select, 6 select to
                         // shuffle, 7 change colour and 8 shuffle.
-                        string message = 2 + "," +point.myPlace.row + "," + point.myPlace.col+ "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.addStone + "," +point.myPlace.row + "," + point.myPlace.col+ "," + 0 + "," + 0;
                         Debug.Log("Message: "+message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -870,7 +870,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 3 + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.removeStone + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -886,7 +886,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message =7 + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.changeColor + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -906,7 +906,7 @@ public class DGameManager : MonoBehaviour
 
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 6 + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.selectStoneToShuffle + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -916,7 +916,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 8 + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
+                        string message = (int)DPlayer.DPlayingStates.shuffleStones + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -934,7 +934,7 @@ public class DGameManager : MonoBehaviour
                     selectedPointToMove = point;
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 5 + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.selectStone + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -944,7 +944,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 4 + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
+                        string message = (int)DPlayer.DPlayingStates.moveStone + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
