@@ -79,10 +79,10 @@ public class SuperPowers : MonoBehaviour
     /// <summary>
     /// Looks up the server-side id in the same slot whose count was just lowered.
     /// </summary>
-    private IEnumerator consumeSuperPower(SuperPowers.SuperPowersTypes id)
+    private IEnumerator consumeSuperPower(SuperPowers.SuperPowersTypes power)
     {
         string superpower_id = string.Empty;
-        switch (id)
+        switch (power)
         {
             case SuperPowersTypes.changeColor://Change Color
                 superpower_id = "" + UserManager.instance.UserData.user_data.superpower[0].SuperpowerId;
