@@ -173,8 +173,8 @@ public class DGameManager : MonoBehaviour
         }
         else
         {
-            contestRound = JsonUtility.FromJson<Round>(www.downloadHandler.text.ToString());
-            Debug.Log("SendTeamChat result " + www.downloadHandler.text.ToString());
+            contestRound = JsonUtility.FromJson<Round>(www.downloadHandler.text);
+            Debug.Log("SendTeamChat result " + www.downloadHandler.text);
             // The request is repeated only once; a second non-positive result is kept as is.
             if(contestRound.roundid <= 0)
             {
@@ -192,7 +192,7 @@ public class DGameManager : MonoBehaviour
                 }
                 else
                 {
-                    contestRound = JsonUtility.FromJson<Round>(www2.downloadHandler.text.ToString());
+                    contestRound = JsonUtility.FromJson<Round>(www2.downloadHandler.text);
                     Debug.Log("get Round " + contestRound.roundid);
                 }
                 www2.Dispose();
@@ -267,28 +267,23 @@ public class DGameManager : MonoBehaviour
         if (playingAction == DPlayer.DPlayingStates.addStone)
         {
 
-            DPoint movePoint = boardPoints[fromPointRow, fromPointColumn];
-            addStone(movePoint);
+            addStone(boardPoints[fromPointRow, fromPointColumn]);
         }
 
         else if (playingAction == DPlayer.DPlayingStates.removeStone)
         {
-            DPoint removePoint = boardPoints[fromPointRow, fromPointColumn];
-            removeStone(removePoint);
+            removeStone(boardPoints[fromPointRow, fromPointColumn]);
 
         }
         else if (playingAction == DPlayer.DPlayingStates.changeColor)
         {
-            DPoint changePoint = boardPoints[fromPointRow, fromPointColumn];
-            changeStoneColor(changePoint);
+            changeStoneColor(boardPoints[fromPointRow, fromPointColumn]);
 
         }
         else if (playingAction == DPlayer.DPlayingStates.moveStone)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToMove = seletedPoint;
-            DPoint moveToPoint = boardPoints[toPointRow, toPointColumn];
-            selectedMovePoint = moveToPoint;
+            selectedPointToMove = boardPoints[fromPointRow, fromPointColumn];
+            selectedMovePoint = boardPoints[toPointRow, toPointColumn];
             // Rebuilds the glow first because moveStone clears the glow before it places the
             // stone.
             showMovableStonesOfStone(selectedPointToMove);
@@ -297,21 +292,17 @@ public class DGameManager : MonoBehaviour
         }
         else if (playingAction == DPlayer.DPlayingStates.selectStone)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToMove = seletedPoint;
+            selectedPointToMove = boardPoints[fromPointRow, fromPointColumn];
             showMovableStonesOfStone(selectedPointToMove);
         }
         else if (playingAction == DPlayer.DPlayingStates.selectStoneToShuffle)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToShuffle = seletedPoint;
+            selectedPointToShuffle = boardPoints[fromPointRow, fromPointColumn];
             showShufflableStonesOfStone(selectedPointToShuffle);
         }else if (playingAction == DPlayer.DPlayingStates.shuffleStones)
         {
-            DPoint seletedPoint = boardPoints[fromPointRow, fromPointColumn];
-            selectedPointToShuffle = seletedPoint;
-            DPoint moveToPoint = boardPoints[toPointRow, toPointColumn];
-            selectedShufflePoint = moveToPoint;
+            selectedPointToShuffle = boardPoints[fromPointRow, fromPointColumn];
+            selectedShufflePoint = boardPoints[toPointRow, toPointColumn];
             showShufflableStonesOfStone(selectedPointToShuffle);
             doShuffleActionToPoint();
 
@@ -326,23 +317,23 @@ public class DGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts ice on random columns of row i, between 1 and max-1 times, since Random.Range excludes
+    /// Puts ice on random columns of a row, between 1 and max-1 times, since Random.Range excludes
     /// its upper bound. For example, max 3 gives 1 or 2 picks. A column may be picked twice, and
     /// then the later value stands. With random set, the ice value is 1 or 2; otherwise it is
     /// always 2.
     /// </summary>
-    private void fillRandomIce(int max, int i, bool random)
+    private void fillRandomIce(int max, int row, bool random)
     {
         for (int j = Random.Range(1, max); j > 0; j--)
         {
-            int r = Random.Range(0, 8);
+            int col = Random.Range(0, 8);
             if (random)
             {
-                boardPoints[i, r].setHf(Random.Range(1, 3));
+                boardPoints[row, col].setHf(Random.Range(1, 3));
             }
             else
             {
-                boardPoints[i, r].setHf(2);
+                boardPoints[row, col].setHf(2);
             }
         }
     }
@@ -459,7 +450,7 @@ public class DGameManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("SendTeamChat result " + www.downloadHandler.text.ToString());
+            Debug.Log("SendTeamChat result " + www.downloadHandler.text);
         }
         www.Dispose();
     }
@@ -478,8 +469,8 @@ public class DGameManager : MonoBehaviour
         else
         {
             winState = WinState.lose;
-            int lifesWinner = PlayerPrefs.GetInt("p_lifes");
-            PlayerPrefs.SetInt("p_lifes", (lifesWinner - 1));
+            int lifes = PlayerPrefs.GetInt("p_lifes");
+            PlayerPrefs.SetInt("p_lifes", (lifes - 1));
             PlayerPrefs.Save();
         }
         
@@ -592,8 +583,8 @@ public class DGameManager : MonoBehaviour
         {
             multiplayerController.myWarpClient.Disconnect();
         }
-        int lifesWinner = PlayerPrefs.GetInt("p_lifes");
-        PlayerPrefs.SetInt("p_lifes", (lifesWinner - 1));
+        int lifes = PlayerPrefs.GetInt("p_lifes");
+        PlayerPrefs.SetInt("p_lifes", (lifes - 1));
         PlayerPrefs.Save();
         if (UserManager.instance.UserData.user_data.sebar_user_id == -1)
             SceneManager.LoadScene("HomeNoLogin");
@@ -748,8 +739,8 @@ public class DGameManager : MonoBehaviour
     private void doComputerSelectMoveAction()
     {
         List<DPoint> availableMovableStones = getMovableStones();
-        int avsRnd = Random.Range(0, availableMovableStones.Count);
-        selectedPointToMove = availableMovableStones[avsRnd];
+        int rnd = Random.Range(0, availableMovableStones.Count);
+        selectedPointToMove = availableMovableStones[rnd];
         showMovableStonesOfStone(selectedPointToMove);
         Invoke("doComputerMoveAction", 0.8f);
 
@@ -769,8 +760,8 @@ public class DGameManager : MonoBehaviour
     private void doComputerMoveAction()
     {
         List<DPoint> availableMovablePoints = getAvailableMovablePointsOfStone(selectedPointToMove);
-        int pdRnd = Random.Range(0, availableMovablePoints.Count);
-        moveStone(availableMovablePoints[pdRnd]);
+        int rnd = Random.Range(0, availableMovablePoints.Count);
+        moveStone(availableMovablePoints[rnd]);
     }
 
     private void doComputerRemovAction()
@@ -866,7 +857,7 @@ public class DGameManager : MonoBehaviour
                         // Chat message layout is "action,fromRow,fromCol,toRow,toCol". The action
                         // codes used here are 2 add, 3 remove, 4 move, 5 select, 6 select to
                         // shuffle, 7 change colour and 8 shuffle.
-                        string message = 2 + "," +point.myPlace.row + "," + point.myPlace.col+ "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.addStone + "," +point.myPlace.row + "," + point.myPlace.col+ "," + 0 + "," + 0;
                         Debug.Log("Message: "+message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -879,7 +870,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 3 + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.removeStone + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -895,7 +886,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message =7 + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.changeColor + "," + point.myPlace.row + "," + point.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -915,7 +906,7 @@ public class DGameManager : MonoBehaviour
 
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 6 + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.selectStoneToShuffle + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -925,7 +916,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 8 + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
+                        string message = (int)DPlayer.DPlayingStates.shuffleStones + "," + selectedPointToShuffle.myPlace.row + "," + selectedPointToShuffle.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -943,7 +934,7 @@ public class DGameManager : MonoBehaviour
                     selectedPointToMove = point;
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 5 + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + 0 + "," + 0;
+                        string message = (int)DPlayer.DPlayingStates.selectStone + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + 0 + "," + 0;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -953,7 +944,7 @@ public class DGameManager : MonoBehaviour
                 {
                     if (UserManager.instance.selectedPlayingMode == UserManager.PlayingLevel.Multiplayer)
                     {
-                        string message = 4 + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
+                        string message = (int)DPlayer.DPlayingStates.moveStone + "," + selectedPointToMove.myPlace.row + "," + selectedPointToMove.myPlace.col + "," + point.myPlace.row + "," + point.myPlace.col;
                         Debug.Log("Message: " + message);
                         multiplayerController.myWarpClient.SendChat(message);
                     }
@@ -1149,11 +1140,11 @@ public class DGameManager : MonoBehaviour
     /// </summary>
     public List<DPoint> getEmptyStonesOfHF(int hf)
     {
-        List<DPoint> emptyStonesHF0 = new List<DPoint>();
-        emptyStonesHF0.AddRange(findEmptyStonesInList(boardRow1, hf));
-        emptyStonesHF0.AddRange(findEmptyStonesInList(boardRow2, hf));
-        emptyStonesHF0.AddRange(findEmptyStonesInList(boardRow3, hf));
-        return emptyStonesHF0;
+        List<DPoint> emptyStones = new List<DPoint>();
+        emptyStones.AddRange(findEmptyStonesInList(boardRow1, hf));
+        emptyStones.AddRange(findEmptyStonesInList(boardRow2, hf));
+        emptyStones.AddRange(findEmptyStonesInList(boardRow3, hf));
+        return emptyStones;
     }
 
     public List<DPoint> findEmptyStonesInList(DPoint[] list, int hf)
@@ -1516,10 +1507,8 @@ public class DGameManager : MonoBehaviour
 
     public bool canShuffleStoneToPoint(DPoint stone, DPoint otherPoint)
     {
-        bool free = true;
-        // A shuffle target must hold an opponent stone that is not frozen; "freez == !free" reads
-        // as freez == false.
-        return otherPoint.getOccupiedWith() != 0 && otherPoint.getOccupiedWith() != turn && otherPoint.freez ==! free;
+        // A shuffle target must hold an opponent stone that is not frozen.
+        return otherPoint.getOccupiedWith() != 0 && otherPoint.getOccupiedWith() != turn && !otherPoint.freez;
     }
 
     public bool canMoveStoneToPoint(DPoint stone, DPoint otherPoint)
