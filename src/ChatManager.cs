@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using ArabicSupport;
 using Facebook.Unity;
 using com.shephertz.app42.gaming.multiplayer.client;
+using com.shephertz.app42.gaming.multiplayer.client.command;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 using com.shephertz.app42.gaming.multiplayer.client.listener;
 
@@ -306,18 +307,18 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     
     public void onConnectDone(ConnectEvent eventObj)
     {
-        if (eventObj.getResult() == 0)
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
         {
             myWarpClient.JoinLobby();
         }
-        else if (eventObj.getResult() == 9)
+        else if (eventObj.getResult() == WarpResponseResultCode.CONNECTION_ERROR_RECOVERABLE)
         {
             myWarpClient.RecoverConnection();
         }
-        else if (eventObj.getResult() != 8
-            && eventObj.getResult() != 9)
+        else if (eventObj.getResult() != WarpResponseResultCode.SUCCESS_RECOVERED
+            && eventObj.getResult() != WarpResponseResultCode.CONNECTION_ERROR_RECOVERABLE)
         {
-            if (eventObj.getResult() == 1)
+            if (eventObj.getResult() == WarpResponseResultCode.AUTH_ERROR)
             {
                 // AUTH_ERROR: this user is connected elsewhere, and connecting again at once is refused again
             }
@@ -371,7 +372,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     public void onGetLiveLobbyInfoDone(LiveRoomInfoEvent eventObj)
     {
         Debug.Log("onUpdatePropertyDone");
-        if (eventObj.getResult() == 0)
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
         {
             setOnlineEmails(eventObj.getJoinedUsers());
         }
@@ -380,7 +381,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     public void onSetCustomRoomDataDone(LiveRoomInfoEvent eventObj)
     {
         Debug.Log("onUpdatePropertyDone");
-        if (eventObj.getResult() == 0)
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
         {
             setOnlineEmails(eventObj.getJoinedUsers());
         }
@@ -388,7 +389,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     public void onUpdatePropertyDone(LiveRoomInfoEvent eventObj)
     {
         Debug.Log("onUpdatePropertyDone");
-        if (eventObj.getResult() == 0)
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
         {
             setOnlineEmails(eventObj.getJoinedUsers());
         }
@@ -397,7 +398,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     public void onJoinLobbyDone(LobbyEvent eventObj)
     {
         Debug.Log("NotifyListener: onJoinLobbyDone : " + eventObj.getResult() + ", Name : " + eventObj.getInfo().getName() + ", Id : " + eventObj.getInfo().getId()+" owner "+ eventObj.getInfo().getRoomOwner());
-        if (eventObj.getResult() == 0)
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
         {
             myWarpClient.SubscribeLobby();
         }
@@ -416,7 +417,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
     public void onSubscribeLobbyDone(LobbyEvent eventObj)
     {
         Debug.Log("NotifyListener: onSubscribeLobbyDone : " + eventObj.getResult() + ", Name : " + eventObj.getInfo().getName() + ", Id : " + eventObj.getInfo().getId() + " owner " + eventObj.getInfo().getRoomOwner());
-        if (eventObj.getResult() != 0)
+        if (eventObj.getResult() != WarpResponseResultCode.SUCCESS)
         {
             myWarpClient.SubscribeLobby();
         }
@@ -616,7 +617,7 @@ public class ChatManager : MonoBehaviour, ConnectionRequestListener, ChatRequest
 
     public void onCreateRoomDone(RoomEvent eventObj)
     {
-        if (eventObj.getResult() == 0)
+        if (eventObj.getResult() == WarpResponseResultCode.SUCCESS)
         {
             Debug.Log("ZoneRequestListener: onCreateRoomDone : " + eventObj.getResult() +
                 ", RoomName : " + eventObj.getData().getName() + ", RoomID : " + eventObj.getData().getId());
