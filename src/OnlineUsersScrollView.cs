@@ -134,8 +134,8 @@ public class OnlineUsersScrollView : MonoBehaviour
                         temp.SetActive(true);
                         _onlinemembers.Add(temp);
                         temp.transform.SetParent(parentObject.transform, false);
-                        OnlineUserItem news = temp.GetComponent<OnlineUserItem>();
-                        news.setData(item);
+                        OnlineUserItem userItem = temp.GetComponent<OnlineUserItem>();
+                        userItem.setData(item);
                     }
                     else
                     {
@@ -146,8 +146,8 @@ public class OnlineUsersScrollView : MonoBehaviour
                             temp.SetActive(true);
                             _onlinemembers.Add(temp);
                             temp.transform.SetParent(parentObject.transform, false);
-                            OnlineUserItem news = temp.GetComponent<OnlineUserItem>();
-                            news.setData(item);
+                            OnlineUserItem userItem = temp.GetComponent<OnlineUserItem>();
+                            userItem.setData(item);
                         }
                     }
                     
@@ -159,13 +159,13 @@ public class OnlineUsersScrollView : MonoBehaviour
 
     private bool isTeamMemeber(OnlineUser member)
     {
-        LoadTeamsScrollViews a = CM.GetComponent<LoadTeamsScrollViews>();
+        LoadTeamsScrollViews teamsView = CM.GetComponent<LoadTeamsScrollViews>();
         // When no member list is loaded, nobody counts as a team member.
-        if (a.Members != null)
+        if (teamsView.Members != null)
         {
-            for (int i = 0; i < a.Members.Members.Length; i++)
+            for (int i = 0; i < teamsView.Members.Members.Length; i++)
             {
-                if (a.Members.Members[i].sebar_user_id.Equals(member.sebar_user_id))
+                if (teamsView.Members.Members[i].sebar_user_id.Equals(member.sebar_user_id))
                 {
                     return true;
                 }
@@ -250,8 +250,8 @@ public class OnlineUsersScrollView : MonoBehaviour
                     temp.SetActive(true);
                     _onlinemembers.Add(temp);
                     temp.transform.SetParent(parentObject.transform, false);
-                    OnlineUserItem news = temp.GetComponent<OnlineUserItem>();
-                    news.setData(item);
+                    OnlineUserItem userItem = temp.GetComponent<OnlineUserItem>();
+                    userItem.setData(item);
                     // User ids are matched exactly, so at most the first match is shown.
                     return;
                 }
@@ -268,8 +268,8 @@ public class OnlineUsersScrollView : MonoBehaviour
                     temp.SetActive(true);
                     _onlinemembers.Add(temp);
                     temp.transform.SetParent(parentObject.transform, false);
-                    OnlineUserItem news = temp.GetComponent<OnlineUserItem>();
-                    news.setData(item);
+                    OnlineUserItem userItem = temp.GetComponent<OnlineUserItem>();
+                    userItem.setData(item);
 
                 }
             }
