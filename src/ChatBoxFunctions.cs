@@ -206,51 +206,51 @@ public class ChatBoxFunctions : MonoBehaviour
 
 
 
-    public void ChatReceived(string ChatMessage, string thisInstanceFromServer, string thisInstance)
+    public void ChatReceived(string ChatMessage, string senderName, string myName)
     {
 
 
 
         if (ChatMessage == "asdcd0")
         {
-            StartCoroutine(fors(thisInstanceFromServer, thisInstance, m_faces[0]));
+            StartCoroutine(ShowEmojiBox(senderName, myName, m_faces[0]));
         }
         else if (ChatMessage == "asdcd1")
         {
-            StartCoroutine(fors(thisInstanceFromServer, thisInstance, m_faces[1]));
+            StartCoroutine(ShowEmojiBox(senderName, myName, m_faces[1]));
         }
         else if (ChatMessage == "asdcd2")
         {
-            StartCoroutine(fors(thisInstanceFromServer, thisInstance, m_faces[2]));
+            StartCoroutine(ShowEmojiBox(senderName, myName, m_faces[2]));
         }
         else if (ChatMessage == "asdcd3")
         {
-            StartCoroutine(fors(thisInstanceFromServer, thisInstance, m_faces[3]));
+            StartCoroutine(ShowEmojiBox(senderName, myName, m_faces[3]));
         }
         else if (ChatMessage == "asdcd4")
         {
-            StartCoroutine(fors(thisInstanceFromServer, thisInstance, m_faces[4]));
+            StartCoroutine(ShowEmojiBox(senderName, myName, m_faces[4]));
         }
         else if (ChatMessage == "asdcd5")
         {
-            StartCoroutine(fors(thisInstanceFromServer, thisInstance, m_faces[5]));
+            StartCoroutine(ShowEmojiBox(senderName, myName, m_faces[5]));
         }
         else
         {
-            StartCoroutine(Timerr(thisInstanceFromServer, thisInstance, ChatMessage));
+            StartCoroutine(ShowMessageBox(senderName, myName, ChatMessage));
 
             GameObject go = (GameObject)Instantiate(newMessagePrefab);
             go.transform.SetParent(messageParentPanel);
             go.transform.SetSiblingIndex(messageParentPanel.childCount - 2);
             go.transform.localScale = Vector3.one;
 
-            if (thisInstanceFromServer == UserManager.instance.UserData.user_data.sebar_user_name)
+            if (senderName == UserManager.instance.UserData.user_data.sebar_user_name)
             {
                 go.GetComponent<MessageFunctions>().ShowMessage("You ", ChatMessage);
             }
             else
             {
-                go.GetComponent<MessageFunctions>().ShowMessage(thisInstanceFromServer, ChatMessage);
+                go.GetComponent<MessageFunctions>().ShowMessage(senderName, ChatMessage);
 
                 if (!isChatShowing)
                 {
@@ -264,14 +264,14 @@ public class ChatBoxFunctions : MonoBehaviour
 
 
 
-    IEnumerator Timerr(string mm_thisInstanceFromServer, string mm_thisInstance, string mm_Message)
+    IEnumerator ShowMessageBox(string senderName, string myName, string text)
     {
 
 
-        if (mm_thisInstanceFromServer == mm_thisInstance)
+        if (senderName == myName)
         {
             MessagBoxL.SetActive(true);
-            textL.text = mm_Message;
+            textL.text = text;
             yield return new WaitForSeconds(2);
             MessagBoxL.SetActive(false);
 
@@ -279,21 +279,21 @@ public class ChatBoxFunctions : MonoBehaviour
         else
         {
             MessagBoxR.SetActive(true);
-            textR.text = mm_Message;
+            textR.text = text;
             yield return new WaitForSeconds(2);
             MessagBoxR.SetActive(false);
 
         }
     }
 
-    IEnumerator fors(string mm_thisInstanceFromServer, string mm_thisInstance, Sprite mm_Message)
+    IEnumerator ShowEmojiBox(string senderName, string myName, Sprite face)
     {
 
 
-        if (mm_thisInstanceFromServer != mm_thisInstance)
+        if (senderName != myName)
         {
 
-            EmjoiR.sprite = mm_Message;
+            EmjoiR.sprite = face;
 
             EmjoiBoxR.SetActive(true);
             yield return new WaitForSeconds(2);
@@ -302,7 +302,7 @@ public class ChatBoxFunctions : MonoBehaviour
         }
         else
         {
-            EmjoiL.sprite = mm_Message;
+            EmjoiL.sprite = face;
             EmjoiBoxL.SetActive(true);
             yield return new WaitForSeconds(2);
             EmjoiBoxL.SetActive(false);
