@@ -33,20 +33,20 @@ public class PlayNotifyListener : MonoBehaviour, NotifyListener
             string message = eventObj.getMessage();
             if (message == null)
                 return;
-            // Expected form is "state,v1,v2,v3,v4", e.g. "2,3,4,0,0". Empty fields are dropped, so
-            // "2,,3" counts as two fields.
-            string[]msg = message.Split(new char[]{',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            // Expected form is "state,fromRow,fromColumn,toRow,toColumn", e.g. "2,3,4,0,0". Empty
+            // fields are dropped, so "2,,3" counts as two fields.
+            string[]fields = message.Split(new char[]{',' }, System.StringSplitOptions.RemoveEmptyEntries);
             // Extra fields past the fifth are ignored.
-            if (msg.Length < 5)
+            if (fields.Length < 5)
             {
                 Debug.Log("NotifyListener: onChatReceived ignoring message with too few fields");
                 return;
             }
-            int state, v1, v2, v3, v4;
+            int state, fromRow, fromColumn, toRow, toColumn;
             // Any non-integer field drops the whole message, so HandleMove never sees partial
             // data.
-            if (!int.TryParse(msg[0], out state) || !int.TryParse(msg[1], out v1) || !int.TryParse(msg[2], out v2)
-                || !int.TryParse(msg[3], out v3) || !int.TryParse(msg[4], out v4))
+            if (!int.TryParse(fields[0], out state) || !int.TryParse(fields[1], out fromRow) || !int.TryParse(fields[2], out fromColumn)
+                || !int.TryParse(fields[3], out toRow) || !int.TryParse(fields[4], out toColumn))
             {
                 Debug.Log("NotifyListener: onChatReceived ignoring message with non-numeric fields");
                 return;
@@ -58,7 +58,7 @@ public class PlayNotifyListener : MonoBehaviour, NotifyListener
                 Debug.Log("NotifyListener: onChatReceived ignoring message with unknown playing state");
                 return;
             }
-            gameManager.HandleMove((DPlayer.DPlayingStates)state, v1, v2, v3, v4);
+            gameManager.HandleMove((DPlayer.DPlayingStates)state, fromRow, fromColumn, toRow, toColumn);
             
         }
 
