@@ -191,10 +191,10 @@ public class LoadTeamsScrollViews : MonoBehaviour {
     {
         // The count is read once because the list shrinks inside the loop; the front item is
         // removed each time.
-        int _numberExistingRanking = _members.Count;
+        int existingCount = _members.Count;
 
 
-        for (int i = 0; i < _numberExistingRanking; i++)
+        for (int i = 0; i < existingCount; i++)
         {
             Destroy(_members[0]);
             _members.RemoveAt(0);
@@ -203,10 +203,10 @@ public class LoadTeamsScrollViews : MonoBehaviour {
 
     public void ResetOtherTeams()
     {
-        int _numberExistingRanking = _teams.Count;
+        int existingCount = _teams.Count;
 
 
-        for (int i = 0; i < _numberExistingRanking; i++)
+        for (int i = 0; i < existingCount; i++)
         {
             Destroy(_teams[0]);
             _teams.RemoveAt(0);
@@ -215,20 +215,20 @@ public class LoadTeamsScrollViews : MonoBehaviour {
 
     public void OthersScrollViewFiller()
     {
-        GameObject temp = null;
+        GameObject _otherTeamPrefab = null;
         // The prefab depends on role: no team, team creator or plain member.
         if (UserManager.instance.UserData.user_data.user_team == 0)
         {
-            temp = BeginnerOtherTeamsPrefab;
+            _otherTeamPrefab = BeginnerOtherTeamsPrefab;
         }
         else if (UserManager.instance.UserData.user_data.user_team != 0 && UserManager.instance.UserData.user_data.sebar_user_id == UserManager.instance.Team_Info.team.team_creator)
         {
-            temp = OwnerOtherTeamsPrefab;
+            _otherTeamPrefab = OwnerOtherTeamsPrefab;
 
         }
         else if (UserManager.instance.UserData.user_data.user_team != 0 && UserManager.instance.UserData.user_data.sebar_user_id != UserManager.instance.Team_Info.team.team_creator)
         {
-            temp = MemberOtherTeamsPrefab;
+            _otherTeamPrefab = MemberOtherTeamsPrefab;
 
         }
 
@@ -239,10 +239,10 @@ public class LoadTeamsScrollViews : MonoBehaviour {
             // The user's own team is left out of the list of other teams.
             if (allTeams.teams[i].team_id != UserManager.instance.UserData.user_data.user_team)
             {
-                GameObject obj = Instantiate(temp);
+                GameObject obj = Instantiate(_otherTeamPrefab);
 
                 obj.SetActive(true);
-                obj.transform.SetParent(temp.transform.parent, false);
+                obj.transform.SetParent(_otherTeamPrefab.transform.parent, false);
                 _teams.Add(obj);
                 OtherTeamsViewItem viewItem = obj.GetComponent<OtherTeamsViewItem>();
                 viewItem.setData(allTeams.teams[i],popupInstance,messageInstance);
@@ -268,10 +268,10 @@ public class LoadTeamsScrollViews : MonoBehaviour {
     }
     public void ResetSearchUsers()
     {
-        int _numberExistingRanking = _searchUsers.Count;
+        int existingCount = _searchUsers.Count;
 
 
-        for (int i = 0; i < _numberExistingRanking; i++)
+        for (int i = 0; i < existingCount; i++)
         {
             Destroy(_searchUsers[0]);
             _searchUsers.RemoveAt(0);
