@@ -28,28 +28,28 @@ public class ContestReport : MonoBehaviour
         secondTeamScore.text = UserManager.instance.currentContest.contest_data.team2_score + "";
         // Rounds played is total minus remaining, for example 5 total with 2 remaining shows 3.
         rounds.text = (UserManager.instance.currentContest.contest_data.total_rounds_no-UserManager.instance.currentContest.contest_data.remaining_rounds_no) + "";
-        ContestRound[] cr = UserManager.instance.currentContest.contest_rounds;
+        ContestRound[] contestRounds = UserManager.instance.currentContest.contest_rounds;
         // Destroy is deferred to the end of the frame, so childCount stays the same and indexing
         // forward still reaches every old row.
         for(int childs=0;childs < parentObject.transform.childCount;childs++) {
   	        Destroy(parentObject.transform.GetChild(childs).gameObject);
         }
-        for(int i=0; i < cr.Length; i++) {
+        for(int i=0; i < contestRounds.Length; i++) {
 			var instantiatedPrefab = Instantiate(roundPrefab) as GameObject;
 			instantiatedPrefab.SetActive(true);
 			instantiatedPrefab.transform.SetParent(parentObject.transform, false);
             if(instantiatedPrefab.GetComponent<ContestRoundItem>())
             {
-                ContestRoundItem tscoreitem = instantiatedPrefab.GetComponent<ContestRoundItem>();
+                ContestRoundItem roundItem = instantiatedPrefab.GetComponent<ContestRoundItem>();
                 // The winner's name is always passed first. Any winner id that does not match
                 // player 1 is treated as player 2.
-                if(cr[i].player_id_winner == cr[i].single_constant_player1_id)
+                if(contestRounds[i].player_id_winner == contestRounds[i].single_constant_player1_id)
                 {
-                    tscoreitem.setData(cr[i].player1_name, cr[i].player2_name);
+                    roundItem.setData(contestRounds[i].player1_name, contestRounds[i].player2_name);
                 }
                 else
                 {
-                    tscoreitem.setData(cr[i].player2_name, cr[i].player1_name);
+                    roundItem.setData(contestRounds[i].player2_name, contestRounds[i].player1_name);
                 }
 			}
         }
