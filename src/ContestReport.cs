@@ -35,7 +35,7 @@ public class ContestReport : MonoBehaviour
   	        Destroy(parentObject.transform.GetChild(childs).gameObject);
         }
         for(int i=0; i < contestRounds.Length; i++) {
-			var instantiatedPrefab = Instantiate(roundPrefab) as GameObject;
+			var instantiatedPrefab = Instantiate(roundPrefab);
 			instantiatedPrefab.SetActive(true);
 			instantiatedPrefab.transform.SetParent(parentObject.transform, false);
             if(instantiatedPrefab.GetComponent<ContestRoundItem>())

@@ -70,7 +70,7 @@ public class TeamNotificationsScrollView : MonoBehaviour
             }
             foreach (TeamInvitation item in UserManager.instance.noTeamInvitations)
             {
-                var instantiatedPrefab = Instantiate(TeamInvitation_Prefab) as GameObject;
+                var instantiatedPrefab = Instantiate(TeamInvitation_Prefab);
                 instantiatedPrefab.SetActive(true);
                 // Items are parented next to the template prefab, so the template itself must live
                 // inside the scroll content and stay inactive.
@@ -96,7 +96,7 @@ public class TeamNotificationsScrollView : MonoBehaviour
             }
             foreach (TeamContestInvitation item in UserManager.instance.teamContestInvitations)
             {
-                var instantiatedPrefab = Instantiate(TeamInvitation_Prefab) as GameObject;
+                var instantiatedPrefab = Instantiate(TeamInvitation_Prefab);
                 instantiatedPrefab.SetActive(true);
                 instantiatedPrefab.transform.SetParent(TeamInvitation_Prefab.transform.parent, false);
                 _teaminvitationitems.Add(instantiatedPrefab);
