@@ -83,23 +83,23 @@ public class ATeamMembers : MonoBehaviour
 
             for (int i = 0; i < memberlist.Members.Length; i++)
             {
-                GameObject so = Instantiate(User_Prefab);
-                so.SetActive(true);
-                _onlinemembers.Add(so);
-                so.transform.SetParent(parentObject.transform, false);
+                GameObject row = Instantiate(User_Prefab);
+                row.SetActive(true);
+                _onlinemembers.Add(row);
+                row.transform.SetParent(parentObject.transform, false);
 
                 // The prefab may carry either row component; the first one found receives the
                 // member data.
-                if (so.GetComponent<TeamMemberViewItem>())
+                if (row.GetComponent<TeamMemberViewItem>())
                 {
-                    TeamMemberViewItem a = so.GetComponent<TeamMemberViewItem>();
-                    a.setData(memberlist.Members[i]);
+                    TeamMemberViewItem viewItem = row.GetComponent<TeamMemberViewItem>();
+                    viewItem.setData(memberlist.Members[i]);
                 }
-                else if (so.GetComponent<ContestTeamMember>())
+                else if (row.GetComponent<ContestTeamMember>())
                 {
 
-                    ContestTeamMember a = so.GetComponent<ContestTeamMember>();
-                    a.setData(memberlist.Members[i]);
+                    ContestTeamMember contestMember = row.GetComponent<ContestTeamMember>();
+                    contestMember.setData(memberlist.Members[i]);
                 }
             }
         }
