@@ -92,9 +92,9 @@ public class OtherTeamsViewItem : MonoBehaviour
         else
         {
             Debug.Log("InviteTeam " + www.downloadHandler.text.ToString());
-            ErrorMessage j = JsonUtility.FromJson<ErrorMessage>(www.downloadHandler.text.ToString());
+            ErrorMessage reply = JsonUtility.FromJson<ErrorMessage>(www.downloadHandler.text.ToString());
             // status 0 is the server's success code.
-            if (j.status == 0)
+            if (reply.status == 0)
             {
                 //ok
                 if (ThemeManager.instance.isArabic())
@@ -126,9 +126,9 @@ public class OtherTeamsViewItem : MonoBehaviour
         www.Dispose();
     }
 
-    void ShowMessagePopup(string m)
+    void ShowMessagePopup(string message)
     {
-        messageInstance.text = m;
+        messageInstance.text = message;
         popupInstance.SetActive(true);
     }
 }
