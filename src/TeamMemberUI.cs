@@ -83,43 +83,43 @@ public class TeamMemberUI : MonoBehaviour
                 DateTime EndDate = DateTime.ParseExact(UserManager.instance.currentContest.contest_data.end_contest, strDateFormatString, System.Globalization.CultureInfo.InvariantCulture);
                 // Parsed times carry no zone and are compared with UtcNow, so the server is taken
                 // to send UTC. A start in the past gives negative parts, for example -1h:-20m:0s.
-                TimeSpan ts = createdDate - DateTime.UtcNow;
-                TimeSpan ts2 = EndDate - DateTime.UtcNow;
-                string hours = ts.Hours + "h:" + ts.Minutes + "m:" + ts.Seconds + "s";
+                TimeSpan toStart = createdDate - DateTime.UtcNow;
+                TimeSpan toEnd = EndDate - DateTime.UtcNow;
+                string startText = toStart.Hours + "h:" + toStart.Minutes + "m:" + toStart.Seconds + "s";
                 // English says "day" for exactly one day and "days" otherwise. In Arabic one word
                 // is used for all counts.
-                if (ts.Days > 0)
+                if (toStart.Days > 0)
                 {
                     if (ThemeManager.instance.isArabic())
                     {
-                        hours = ArabicFixer.Fix((ts.Days + " يوم, " + hours), false,
+                        startText = ArabicFixer.Fix((toStart.Days + " يوم, " + startText), false,
                             false);
                     }
-                    else if (ts.Days == 1)
+                    else if (toStart.Days == 1)
                     {
-                        hours = (ts.Days + " day, " + hours);
+                        startText = (toStart.Days + " day, " + startText);
                     }
                     else
                     {
-                        hours = (ts.Days + " days, " + hours);
+                        startText = (toStart.Days + " days, " + startText);
                     }
                 }
 
-                string hours2 = ts2.Hours + "h:" + ts2.Minutes + "m:" + ts2.Seconds + "s";
-                if (ts2.Days > 0)
+                string endText = toEnd.Hours + "h:" + toEnd.Minutes + "m:" + toEnd.Seconds + "s";
+                if (toEnd.Days > 0)
                 {
                     if (ThemeManager.instance.isArabic())
                     {
-                        hours2 = ArabicFixer.Fix((ts2.Days + " يوم, " + hours2), false,
+                        endText = ArabicFixer.Fix((toEnd.Days + " يوم, " + endText), false,
                             false);
                     }
-                    else if (ts2.Days == 1)
+                    else if (toEnd.Days == 1)
                     {
-                        hours2 = (ts2.Days + " day, " + hours2);
+                        endText = (toEnd.Days + " day, " + endText);
                     }
                     else
                     {
-                        hours2 = (ts2.Days + " days, " + hours2);
+                        endText = (toEnd.Days + " days, " + endText);
                     }
                 }
                 string oppteamname = string.Empty;
@@ -151,7 +151,7 @@ public class TeamMemberUI : MonoBehaviour
                             "Contest with " + ArabicFixer.Fix((oppteamname), false, false) + " will end at";
                     }
 
-                    myTeamContestTime.text = hours2;
+                    myTeamContestTime.text = endText;
                     myTeamContest.gameObject.SetActive(true);
                     myTeamContestGameObject.gameObject.SetActive(true);
 

@@ -76,43 +76,43 @@ public class TeamOwnerUI : MonoBehaviour
                 string strDateFormatString = "yyyy-MM-dd HH:mm:ss";
                 DateTime createdDate = DateTime.ParseExact(UserManager.instance.currentContest.contest_data.created_at, strDateFormatString, System.Globalization.CultureInfo.InvariantCulture);
                 DateTime EndDate = DateTime.ParseExact(UserManager.instance.currentContest.contest_data.end_contest, strDateFormatString, System.Globalization.CultureInfo.InvariantCulture);
-                TimeSpan ts = createdDate - DateTime.UtcNow;
-                TimeSpan ts2 = EndDate - DateTime.UtcNow;
+                TimeSpan toStart = createdDate - DateTime.UtcNow;
+                TimeSpan toEnd = EndDate - DateTime.UtcNow;
                 // Negated so that a start in the past reads as time elapsed, for example
                 // 1h:20m:5s. The days part is not negated.
-                string hours = ts.Hours * -1 + "h:" + ts.Minutes * -1 + "m:" + ts.Seconds * -1 + "s";
-                if (ts.Days > 0)
+                string startText = toStart.Hours * -1 + "h:" + toStart.Minutes * -1 + "m:" + toStart.Seconds * -1 + "s";
+                if (toStart.Days > 0)
                 {
                     if (ThemeManager.instance.isArabic())
                     {
-                        hours = ArabicFixer.Fix((ts.Days + " يوم, " + hours), false,
+                        startText = ArabicFixer.Fix((toStart.Days + " يوم, " + startText), false,
                             false);
                     }
-                    else if (ts.Days == 1)
+                    else if (toStart.Days == 1)
                     {
-                        hours = (ts.Days + " day, " + hours);
+                        startText = (toStart.Days + " day, " + startText);
                     }
                     else
                     {
-                        hours = (ts.Days + " days, " + hours);
+                        startText = (toStart.Days + " days, " + startText);
                     }
                 }
 
-                string hours2 = ts2.Hours + "h:" + ts2.Minutes + "m:" + ts2.Seconds + "s";
-                if (ts2.Days > 0)
+                string endText = toEnd.Hours + "h:" + toEnd.Minutes + "m:" + toEnd.Seconds + "s";
+                if (toEnd.Days > 0)
                 {
                     if (ThemeManager.instance.isArabic())
                     {
-                        hours2 = ArabicFixer.Fix((ts2.Days + " يوم, " + hours2), false,
+                        endText = ArabicFixer.Fix((toEnd.Days + " يوم, " + endText), false,
                             false);
                     }
-                    else if (ts2.Days == 1)
+                    else if (toEnd.Days == 1)
                     {
-                        hours2 = (ts2.Days + " day, " + hours2);
+                        endText = (toEnd.Days + " day, " + endText);
                     }
                     else
                     {
-                        hours2 = (ts2.Days + " days, " + hours2);
+                        endText = (toEnd.Days + " days, " + endText);
                     }
                 }
                 string oppteamname = string.Empty;
@@ -145,7 +145,7 @@ public class TeamOwnerUI : MonoBehaviour
                             "Contest with " + ArabicFixer.Fix((oppteamname), false, false) + " will end at";
                     }
 
-                    myTeamContestTime.text = hours2;
+                    myTeamContestTime.text = endText;
                     myTeamContest.gameObject.SetActive(true);
                     myTeamContestGameObject.gameObject.SetActive(true);
                     contestPlayButton.gameObject.SetActive(true);
