@@ -17,7 +17,7 @@ public class AchievementScrollView : MonoBehaviour
         int i = 0;
         foreach (AchievementsClass item in UserManager.instance.UserData.user_data.achievements)
         {
-            var instantiatedPrefab = Instantiate(AchievmentItem_Prefab) as GameObject;
+            var instantiatedPrefab = Instantiate(AchievmentItem_Prefab);
             instantiatedPrefab.SetActive(true);
             AchievmentItem achievem = instantiatedPrefab.GetComponent<AchievmentItem>();
             achievem.setData(item, AchievementsImages[i]);

@@ -239,7 +239,7 @@ public class ChatBoxFunctions : MonoBehaviour
         {
             StartCoroutine(ShowMessageBox(senderName, myName, ChatMessage));
 
-            GameObject go = (GameObject)Instantiate(newMessagePrefab);
+            GameObject go = Instantiate(newMessagePrefab);
             go.transform.SetParent(messageParentPanel);
             go.transform.SetSiblingIndex(messageParentPanel.childCount - 2);
             go.transform.localScale = Vector3.one;

@@ -54,7 +54,7 @@ public class LeaderBoardScrollView : MonoBehaviour
         {
             foreach (LeaderBoardItem item in UserManager.instance.publicLeaderboard)
             {
-                GameObject temp = Instantiate(LeaderBoard_Prefab) as GameObject;
+                GameObject temp = Instantiate(LeaderBoard_Prefab);
                 temp.SetActive(true);
                 // Passing false keeps the prefab's local layout instead of its world position
                 // under the new parent.
@@ -68,7 +68,7 @@ public class LeaderBoardScrollView : MonoBehaviour
         {
             foreach (LeaderBoardItem item in UserManager.instance.socialLeaderboard)
             {
-                GameObject temp = Instantiate(LeaderBoard_Prefab) as GameObject;
+                GameObject temp = Instantiate(LeaderBoard_Prefab);
                 temp.SetActive(true);
                 temp.transform.SetParent(parentObject.transform, false);
                 LeaderBoardViewItem lbItem = temp.GetComponent<LeaderBoardViewItem>();

@@ -16,7 +16,7 @@ public class NewsScrollview : MonoBehaviour
     {
         foreach (News item in UserManager.instance.news.news)
         {
-            GameObject temp = Instantiate(News_Prefab) as GameObject;
+            GameObject temp = Instantiate(News_Prefab);
             temp.SetActive(true);
             NewsItem newsitem=temp.GetComponent<NewsItem>();
             newsitem.setData(item);

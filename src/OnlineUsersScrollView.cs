@@ -130,7 +130,7 @@ public class OnlineUsersScrollView : MonoBehaviour
                 {
                     if (notabs == true)
                     {
-                        GameObject temp = Instantiate(User_Prefab) as GameObject;
+                        GameObject temp = Instantiate(User_Prefab);
                         temp.SetActive(true);
                         _onlinemembers.Add(temp);
                         temp.transform.SetParent(parentObject.transform, false);
@@ -142,7 +142,7 @@ public class OnlineUsersScrollView : MonoBehaviour
                         // In the tabbed view, players already in the team are left out.
                         if (!isTeamMemeber(item))
                         {
-                            GameObject temp = Instantiate(User_Prefab) as GameObject;
+                            GameObject temp = Instantiate(User_Prefab);
                             temp.SetActive(true);
                             _onlinemembers.Add(temp);
                             temp.transform.SetParent(parentObject.transform, false);
@@ -246,7 +246,7 @@ public class OnlineUsersScrollView : MonoBehaviour
             {
                 if (no == item.sebar_user_id)
                 {
-                    GameObject temp = Instantiate(User_Prefab) as GameObject;
+                    GameObject temp = Instantiate(User_Prefab);
                     temp.SetActive(true);
                     _onlinemembers.Add(temp);
                     temp.transform.SetParent(parentObject.transform, false);
@@ -264,7 +264,7 @@ public class OnlineUsersScrollView : MonoBehaviour
                 // Case-insensitive substring match; an empty name matches every user.
                 if (item.sebar_user_name.ToLower().Contains(name.ToLower()))
                 {
-                    GameObject temp = Instantiate(User_Prefab) as GameObject;
+                    GameObject temp = Instantiate(User_Prefab);
                     temp.SetActive(true);
                     _onlinemembers.Add(temp);
                     temp.transform.SetParent(parentObject.transform, false);
